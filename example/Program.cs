@@ -65,6 +65,8 @@ public static class Program
 					Input.SetAxis(name, 0f);
 					Input.SetButton(name, false);
 				}
+				Engine.Step();
+				clock += 0.02f;
 			}
 			Report(clock, player, log);
 		}

@@ -205,6 +205,8 @@ public static class Scene
 		enemy.AddComponent<Rigidbody>();
 		enemy.AddComponent<AudioSource>();
 		Health health = enemy.AddComponent<Health>();
+		health.unitHeight = 1f;
+		health.hitEffect = Effect("hitEffect");
 		health.noDamageEffect = Effect("noDamageEffect");
 		enemy.AddComponent<Recovery>().enabled = false;
 		enemy.AddComponent<TakeSlam>();

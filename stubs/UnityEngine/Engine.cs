@@ -411,11 +411,11 @@ namespace UnityEngine
 			{
 				if (pair.Key is Component from && !(from is Transform))
 				{
-					for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
+					for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType == typeof(MonoBehaviour) ? typeof(Behaviour) : t.BaseType)
 					{
 						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						{
-							if ((f.Attributes & FieldAttributes.NotSerialized) == 0 && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+							if (!typeof(Delegate).IsAssignableFrom(f.FieldType))
 							{
 								f.SetValue(pair.Value, Remap(f.GetValue(from), map));
 							}

@@ -452,8 +452,8 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		[NonSerialized] internal bool awoken;
-		[NonSerialized] internal bool started;
+		internal bool awoken;
+		internal bool started;
 
 		// OnEnable and OnDisable run at once on an awake script of an active object.
 		internal override void Changed()
