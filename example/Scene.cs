@@ -206,6 +206,7 @@ public static class Scene
 		enemy.AddComponent<AudioSource>();
 		Health health = enemy.AddComponent<Health>();
 		health.unitHeight = 1f;
+		health.upperForce = 800f;
 		health.hitEffect = Effect("hitEffect");
 		health.noDamageEffect = Effect("noDamageEffect");
 		enemy.AddComponent<Recovery>().enabled = false;

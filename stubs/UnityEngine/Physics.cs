@@ -176,11 +176,12 @@ namespace UnityEngine
 					body.velocity += gravity * step;
 				}
 				body.velocity *= Math.Max(0f, 1f - body.drag * step);
-				go.transform.position += body.velocity * step;
 				Collider own = go.GetComponent<Collider>();
 				if (own != null && own.enabled)
 				{
-					foreach (KeyValuePair<Collider, Vector3> hit in PushOut(own, 0f))
+					// Resting contacts stop the motion into them; a body that arrives keeps its
+					// velocity for the step it lands in, and is only put back out of the collider.
+					foreach (KeyValuePair<Collider, Vector3> hit in PushOut(own, 0.01f))
 					{
 						float into = Vector3.Dot(body.velocity, hit.Value);
 						if (into < 0f)
@@ -188,6 +189,11 @@ namespace UnityEngine
 							body.velocity -= hit.Value * into;
 						}
 					}
+				}
+				go.transform.position += body.velocity * step;
+				if (own != null && own.enabled)
+				{
+					PushOut(own, 0f);
 				}
 			}
 			List<Collider> all = Colliders(-1);

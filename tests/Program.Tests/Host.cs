@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -49,6 +50,48 @@ public abstract class Host
 		Input.SetAxis(axis, value);
 		Engine.Step();
 		Input.SetAxis(axis, 0f);
+		Engine.Step();
+	}
+
+	/// <summary>
+	/// A slasher that stands still: with neither wander nor patrol it never starts combat.
+	/// </summary>
+	protected static GameObject Dummy(Vector3 at)
+	{
+		GameObject enemy = Scene.Slasher(null, at);
+		enemy.GetComponent<UnitAI>().canWander = false;
+		return enemy;
+	}
+
+	/// <summary>
+	/// Steps frames until the condition holds, for at most the given seconds.
+	/// </summary>
+	protected static bool Until(Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += 0.02f)
+		{
+			if (condition())
+				return true;
+			Engine.Step();
+		}
+		return condition();
+	}
+
+	/// <summary>
+	/// The attack button, then the attack clip's curve reaching 1, as the animator controller
+	/// plays it: Fire1 picks the hand by RightToLeft, Fire2 is the uppercut.
+	/// </summary>
+	protected void Attack(string button)
+	{
+		Animator animator = player.GetComponentInChildren<Animator>();
+		Input.SetAxis(button, 1f);
+		Engine.Step();
+		Input.SetAxis(button, 0f);
+		Assert.True(animator.GetBool(button));
+		string curve = button == "Fire2" ? "Fire2Trigger" : animator.GetBool("RightToLeft") ? "Fire1Trigger_Right" : "Fire1Trigger_Left";
+		animator.SetFloat(curve, 1f);
+		Engine.Step();
+		animator.SetFloat(curve, 0f);
 		Engine.Step();
 	}
 
