@@ -193,6 +193,21 @@ public static class Scene
 	}
 
 	/// <summary>
+	/// The slasher's blade shot: it hurts the player, and its ally flag spares other enemies.
+	/// </summary>
+	public static GameObject Bolt()
+	{
+		GameObject bolt = Engine.Prefab("SlashBolt");
+		bolt.AddComponent<SphereCollider>().radius = 0.1f;
+		bolt.AddComponent<Rigidbody>().useGravity = false;
+		bolt.AddComponent<TrailRenderer>();
+		bolt.AddComponent<Light>();
+		bolt.AddComponent<AudioSource>();
+		Art(bolt.AddComponent<Projectile>()).uppercut = false;
+		return bolt;
+	}
+
+	/// <summary>
 	/// A slasher enemy with its blade weapon; parented units count as souls for the gates.
 	/// </summary>
 	public static GameObject Slasher(Transform parent, Vector3 at)
@@ -206,7 +221,7 @@ public static class Scene
 		enemy.AddComponent<AudioSource>();
 		Health health = enemy.AddComponent<Health>();
 		health.unitHeight = 1f;
-		health.upperForce = 800f;
+		health.upperForce = 1200f;
 		health.hitEffect = Effect("hitEffect");
 		health.noDamageEffect = Effect("noDamageEffect");
 		enemy.AddComponent<Recovery>().enabled = false;
@@ -219,13 +234,7 @@ public static class Scene
 		ai._RageSpirit.AddComponent<RageSpirit>().collect = Effect("SpiritCollect");
 		Child(enemy, "Model", Vector3.zero).AddComponent<Animator>();
 
-		GameObject bolt = Engine.Prefab("SlashBolt");
-		bolt.AddComponent<SphereCollider>().radius = 0.1f;
-		bolt.AddComponent<Rigidbody>().useGravity = false;
-		bolt.AddComponent<TrailRenderer>();
-		bolt.AddComponent<Light>();
-		bolt.AddComponent<AudioSource>();
-		Art(bolt.AddComponent<Projectile>()).uppercut = false;
+		GameObject bolt = Bolt();
 		GameObject blade = Child(enemy, "Weapon", Vector3.zero);
 		blade.AddComponent<AudioSource>();
 		Weapon weapon = Art(blade.AddComponent<Weapon>());

@@ -19,8 +19,7 @@ public class BlinkTests : Host
 		float hurt = enemyHealth.health;
 		Assert.InRange(hurt, 90f, 91f);
 
-		GameObject bolt = Object.Instantiate(enemy.GetComponentInChildren<Weapon>()._projectileH, new Vector3(0f, 0.5f, -2f), Quaternion.identity) as GameObject;
-		bolt.rigidbody.velocity = new Vector3(0f, 0f, 20f);
+		Shoot(new Vector3(0f, 0.5f, -2f), new Vector3(0f, 0f, 20f), 10f);
 		Assert.True(Until(() => GameObject.Find("noDamageEffect(Clone)") != null, 2f));
 		Assert.Equal(100f, player.GetComponent<Health>().health);
 

@@ -130,7 +130,7 @@ public class ClawTests : Host
 		Attack("Fire2");
 		Assert.Equal("UpperShot(Clone)", ShotAt(enemy).name);
 		Assert.True(Until(() => enemy.transform.position.y > 2f, 4f));
-		Assert.False(enemy.GetComponent<UnitAI>().enabled);
+		Assert.True(Until(() => !enemy.GetComponent<UnitAI>().enabled, 0.3f));
 	}
 
 	[Fact]

@@ -95,6 +95,19 @@ public abstract class Host
 		Engine.Step();
 	}
 
+	/// <summary>
+	/// A slasher's blade shot in flight, with the given damage.
+	/// </summary>
+	protected static Projectile Shoot(Vector3 at, Vector3 velocity, float damage)
+	{
+		GameObject bolt = UnityEngine.Object.Instantiate(Scene.Bolt(), at, Quaternion.LookRotation(velocity)) as GameObject;
+		bolt.rigidbody.velocity = velocity;
+		Projectile shot = bolt.GetComponent<Projectile>();
+		shot.damageMin = damage;
+		shot.damageMax = damage;
+		return shot;
+	}
+
 	protected static bool Shows(string texture)
 	{
 		return GUI.drawn.Any(d => d.texture != null && d.texture.name == texture);
