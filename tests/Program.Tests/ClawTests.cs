@@ -94,15 +94,6 @@ public class ClawTests : Host
 		Assert.Equal(1, Count("ClawShotLeft(Clone)"));
 	}
 
-	static int Count(string name)
-	{
-		int n = 0;
-		foreach (LockProjectile shot in Object.FindObjectsOfType(typeof(LockProjectile)))
-			if (shot.name == name)
-				n++;
-		return n;
-	}
-
 	[Fact]
 	public void AimMarkersFollowTheLockedTargetsHealthBand()
 	{

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -61,6 +62,66 @@ public abstract class Host
 		GameObject enemy = Scene.Slasher(null, at);
 		enemy.GetComponent<UnitAI>().canWander = false;
 		return enemy;
+	}
+
+	/// <summary>
+	/// A bomber: UnitAIBomber with its FrogWeapon lobbing bombs that spawn a minion on a miss.
+	/// </summary>
+	protected static GameObject Bomber(Vector3 at)
+	{
+		GameObject bomber = new GameObject("Bomber");
+		bomber.layer = Scene.EnemyLayer;
+		bomber.transform.position = at;
+		bomber.AddComponent<SphereCollider>().radius = 1f;
+		bomber.AddComponent<Rigidbody>();
+		bomber.AddComponent<AudioSource>();
+		bomber.AddComponent<Health>().unitHeight = 1f;
+		bomber.AddComponent<BomberRecovery>().enabled = false;
+		bomber.AddComponent<TakeSlam>();
+		UnitAIBomber ai = Scene.Art(bomber.AddComponent<UnitAIBomber>());
+		ai.enemyMask = 1 << Scene.PlayerLayer;
+		ai._RagDoll = Engine.Prefab("BomberRagDoll");
+		ai._RageSpirit = Engine.Prefab("RageSpirit");
+		ai._RageSpirit.AddComponent<RageSpirit>().collect = Engine.Prefab("SpiritCollect");
+		Scene.Child(bomber, "Model", Vector3.zero).AddComponent<Animator>();
+		GameObject frog = Scene.Child(bomber, "Frog", new Vector3(0f, 0.5f, 1.4f));
+		frog.AddComponent<AudioSource>();
+		FrogWeapon weapon = Scene.Art(frog.AddComponent<FrogWeapon>());
+		weapon._frogBomb = Bomb("FrogBomb");
+		weapon.spit = Engine.Prefab("Spit");
+		return bomber;
+	}
+
+	protected static GameObject Bomb(string name)
+	{
+		GameObject bomb = Engine.Prefab(name);
+		bomb.AddComponent<SphereCollider>().radius = 0.3f;
+		bomb.AddComponent<Rigidbody>();
+		bomb.AddComponent<TrailRenderer>();
+		bomb.AddComponent<AudioSource>();
+		BallisticProjectile shot = Scene.Art(bomb.AddComponent<BallisticProjectile>());
+		shot.uppercut = false;
+		shot.worldHitEffect = Engine.Prefab("BombSplash");
+		shot._minion = Engine.Prefab("Minion");
+		shot._minion.tag = "minion";
+		return bomb;
+	}
+
+	/// <summary>
+	/// Something on the player's layer with no Health, for enemies to aim at.
+	/// </summary>
+	protected static GameObject Decoy(Vector3 at)
+	{
+		GameObject decoy = new GameObject("Decoy");
+		decoy.layer = Scene.PlayerLayer;
+		decoy.transform.position = at;
+		decoy.AddComponent<SphereCollider>();
+		return decoy;
+	}
+
+	protected static int Count(string name)
+	{
+		return Object.FindObjectsOfType(typeof(Transform)).Count(t => t.name == name);
 	}
 
 	/// <summary>

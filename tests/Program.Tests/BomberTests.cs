@@ -1,0 +1,62 @@
+using UnityEngine;
+using Xunit;
+
+public class BomberTests : Host
+{
+	[Fact]
+	public void FrogWeaponLobsABombThatHurtsThePlayer()
+	{
+		Level();
+		Bomber(new Vector3(0f, 1f, 9f));
+		Health health = player.GetComponent<Health>();
+		Engine.Step();
+		Assert.True(Until(() => health.health < 100f, 5f));
+		Assert.InRange(health.health, 89f, 96f);
+	}
+
+	[Fact]
+	public void BallisticVelReachesFlatTargetsAtTheGivenAngle()
+	{
+		Level();
+		FrogWeapon weapon = Bomber(new Vector3(40f, 1f, 40f)).GetComponentInChildren<FrogWeapon>();
+		Vector3 velocity = weapon.BallisticVel(Decoy(weapon.transform.position + new Vector3(20f, 0f, 0f)).transform, 60f);
+		Assert.InRange(velocity.magnitude, 15.0f, 15.1f);
+		Assert.InRange(Vector3.Angle(velocity, Vector3.right), 59.9f, 60.1f);
+		Assert.Equal(new Vector3(0f, 0f, 1f), weapon.BallisticVel(Decoy(new Vector3(40f, -30f, 40.1f)).transform, 60f));
+	}
+
+	[Fact]
+	public void MissedBombLandsAtItsTargetAndSpawnsEffectAndMinion()
+	{
+		Level();
+		GameObject decoy = Decoy(new Vector3(20f, 0.5f, 0f));
+		Bomber(new Vector3(20f, 1f, 9f)).GetComponent<UnitAIBomber>().canWander = false;
+		Assert.True(Until(() => GameObject.Find("Minion(Clone)") != null, 8f));
+		Assert.True(Vector3.Distance(GameObject.Find("BombSplash(Clone)").transform.position, decoy.transform.position) < 1.5f);
+	}
+
+	[Fact]
+	public void NoAttackStartsPastTheMinionCap()
+	{
+		Level();
+		GameObject minion = new GameObject("Minion");
+		minion.tag = "minion";
+		GameObject bomber = Bomber(new Vector3(0f, 1f, 9f));
+		bomber.GetComponentInChildren<FrogWeapon>().maxMinions = 0f;
+		Engine.Run(4f);
+		Assert.Equal(0, Count("FrogBomb(Clone)"));
+		Assert.Equal(100f, player.GetComponent<Health>().health);
+	}
+
+	[Fact]
+	public void WithoutAWeaponItRunsAway()
+	{
+		Level();
+		GameObject bomber = Bomber(new Vector3(0f, 1f, 8f));
+		GameObject frog = bomber.GetComponentInChildren<FrogWeapon>().gameObject;
+		frog.transform.parent = null;
+		frog.SetActive(false);
+		Engine.Run(5f);
+		Assert.True(bomber.transform.position.z > 12f);
+	}
+}
