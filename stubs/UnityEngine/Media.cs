@@ -355,11 +355,11 @@ namespace UnityEngine
 		}
 	}
 
-	// The legacy animation component: the clip last played or faded to is playing.
+	// The legacy animation component: a clip played or faded to replaces the one on its layer.
 	public class Animation : Behaviour
 	{
 		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		string current;
+		List<string> playing = new List<string>();
 
 		public AnimationState this[string name]
 		{
@@ -377,18 +377,20 @@ namespace UnityEngine
 
 		public bool Play(string animation)
 		{
-			current = animation;
+			int layer = this[animation].layer;
+			playing.RemoveAll(name => this[name].layer == layer);
+			playing.Add(animation);
 			return true;
 		}
 
 		public void CrossFade(string animation)
 		{
-			current = animation;
+			Play(animation);
 		}
 
 		public bool IsPlaying(string name)
 		{
-			return current == name;
+			return playing.Contains(name);
 		}
 	}
 
