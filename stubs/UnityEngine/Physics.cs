@@ -73,15 +73,16 @@ namespace UnityEngine
 			return Colliders(layerMask).FindAll(c => c.Distance(position) <= radius).ToArray();
 		}
 
-		// Sphere tracing; a collider that the sweep starts inside is not hit.
-		static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float distance, int layerMask)
+		// Sphere tracing; a collider that the sweep starts inside is not hit. A mover's sweep sees
+		// only solid colliders that are not its own and that it moves into.
+		internal static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float distance, int layerMask, Collider mover = null)
 		{
 			hitInfo = new RaycastHit();
 			Vector3 dir = direction.normalized;
 			float best = float.PositiveInfinity;
 			foreach (Collider c in Colliders(layerMask))
 			{
-				if (c.Distance(origin) - radius <= 0f)
+				if (c.Distance(origin) - radius <= (mover != null ? -1e-3f : 0f) || (mover != null && (c.isTrigger || c.gameObject == mover.gameObject)))
 				{
 					continue;
 				}
@@ -92,8 +93,12 @@ namespace UnityEngine
 					float d = c.Distance(p) - radius;
 					if (d < 1e-4f)
 					{
-						best = t;
 						Vector3 normal = c.Normal(p);
+						if (mover != null && Vector3.Dot(normal, dir) > -1e-3f)
+						{
+							break;
+						}
+						best = t;
 						hitInfo.collider = c;
 						hitInfo.distance = t;
 						hitInfo.normal = normal;
@@ -353,10 +358,23 @@ namespace UnityEngine
 			get { return grounded; }
 		}
 
-		// Moves, is pushed out of solid colliders and is grounded when standing on one.
+		// Sweeps along the motion, sliding along what it meets, then is pushed out of solid
+		// colliders; it is grounded when standing on one.
 		public void Move(Vector3 motion)
 		{
-			transform.position += motion;
+			Vector3 left = motion;
+			for (int i = 0; i < 3 && left.magnitude > 1e-6f; i++)
+			{
+				RaycastHit hit;
+				if (!Physics.Cast(transform.position, left, radius, out hit, left.magnitude, -1, this))
+				{
+					transform.position += left;
+					break;
+				}
+				transform.position += left.normalized * hit.distance;
+				left -= left.normalized * hit.distance;
+				left -= hit.normal * Vector3.Dot(left, hit.normal);
+			}
 			grounded = false;
 			foreach (KeyValuePair<Collider, Vector3> hit in Physics.PushOut(this, 0.01f))
 			{
