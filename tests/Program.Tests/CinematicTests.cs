@@ -6,20 +6,9 @@ public class CinematicTests : Host
 	// A trigger box 4 units ahead of the player holding the given script.
 	static T Ahead<T>() where T : Component
 	{
-		GameObject area = new GameObject(typeof(T).Name);
-		area.transform.position = new Vector3(0f, 1f, 4f);
-		BoxCollider box = area.AddComponent<BoxCollider>();
-		box.size = new Vector3(6f, 2f, 1f);
-		box.isTrigger = true;
+		GameObject area = Trigger(typeof(T).Name, 4f);
 		area.AddComponent<AudioSource>();
 		return Scene.Art(area.AddComponent<T>());
-	}
-
-	static void Walk()
-	{
-		Input.SetAxis("VerticalC", 1f);
-		Engine.Run(2f);
-		Input.SetAxis("VerticalC", 0f);
 	}
 
 	[Fact]

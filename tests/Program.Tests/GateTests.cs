@@ -19,19 +19,12 @@ public class GateTests : Host
 		gate.transform.position = new Vector3(0f, 1f, 12f);
 		gate.AddComponent<BoxCollider>().enabled = false;
 		gate.AddComponent<ParticleSystem>();
-		GameObject area = new GameObject("GateTrigger");
-		area.transform.position = new Vector3(0f, 1f, 4f);
-		BoxCollider box = area.AddComponent<BoxCollider>();
-		box.size = new Vector3(6f, 2f, 1f);
-		box.isTrigger = true;
-		trigger = area.AddComponent<GateTrigger>();
+		trigger = Trigger("GateTrigger", 4f).AddComponent<GateTrigger>();
 		trigger._gate1 = gate;
 		trigger.soulsInGate = 2;
 		trigger.slashersGated = souls;
 		trigger.bombersGated = new GameObject[0];
-		Input.SetAxis("VerticalC", 1f);
-		Engine.Run(2f);
-		Input.SetAxis("VerticalC", 0f);
+		Walk();
 	}
 
 	[Fact]

@@ -33,6 +33,29 @@ public abstract class Host
 	}
 
 	/// <summary>
+	/// A trigger box across the path, z units ahead of the player.
+	/// </summary>
+	protected static GameObject Trigger(string name, float z)
+	{
+		GameObject area = new GameObject(name);
+		area.transform.position = new Vector3(0f, 1f, z);
+		BoxCollider box = area.AddComponent<BoxCollider>();
+		box.size = new Vector3(6f, 2f, 1f);
+		box.isTrigger = true;
+		return area;
+	}
+
+	/// <summary>
+	/// Walks forward on the pad for two seconds.
+	/// </summary>
+	protected static void Walk()
+	{
+		Input.SetAxis("VerticalC", 1f);
+		Engine.Run(2f);
+		Input.SetAxis("VerticalC", 0f);
+	}
+
+	/// <summary>
 	/// Holds the button for one frame, then lets it go for one.
 	/// </summary>
 	protected static void Press(string button)

@@ -21,12 +21,7 @@ public class TutorialTests : Host
 			enemy.GetComponent<UnitAI>().canWander = false;
 		}
 		tutorial.tutorialEnemies[1].name = "SecondLesson";
-		GameObject area = new GameObject("TutorialTrigger");
-		area.transform.position = new Vector3(0f, 1f, z);
-		BoxCollider box = area.AddComponent<BoxCollider>();
-		box.size = new Vector3(6f, 2f, 1f);
-		box.isTrigger = true;
-		return area.AddComponent<TutorialTrigger>();
+		return Trigger("TutorialTrigger", z).AddComponent<TutorialTrigger>();
 	}
 
 	[Fact]
