@@ -60,3 +60,21 @@ public class BomberTests : Host
 		Assert.True(bomber.transform.position.z > 12f);
 	}
 }
+
+public class BomberDeathTests : Host
+{
+	[Fact]
+	public void DeathLeavesARagdollSpiritsAndASoul()
+	{
+		Level();
+		GameObject bomber = Bomber(new Vector3(20f, 1f, 20f));
+		bomber.transform.parent = new GameObject("Wave").transform;
+		Engine.Step();
+		bomber.GetComponent<Health>().Damage(1000f, false, false, false, false, false);
+		Engine.Step();
+		Assert.True(bomber == null);
+		Assert.NotNull(GameObject.Find("BomberRagDoll(Clone)"));
+		Assert.Equal(3, Count("RageSpirit(Clone)"));
+		Assert.Equal(1, logic.GetComponent<GateLogic>().soulsGathered);
+	}
+}

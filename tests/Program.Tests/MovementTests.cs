@@ -28,3 +28,33 @@ public class MovementTests : Host
 		Assert.InRange(player.transform.position.y, 0.49f, 0.52f);
 	}
 }
+
+public class FootingTests : Host
+{
+	[Fact]
+	public void FootDownCurvePlaysAFootstepAndJumpReachesTheAnimator()
+	{
+		Level();
+		Animator animator = player.GetComponentInChildren<Animator>();
+		Engine.Run(0.2f);
+		Assert.False(Heard(player.transform, "footSteps0") || Heard(player.transform, "footSteps1"));
+		animator.SetFloat("FootDown", 1f);
+		Engine.Run(0.2f);
+		Assert.Single(player.audio.played);
+		Input.SetButton("Jump", true);
+		Engine.Step();
+		Assert.True(animator.GetBool("Jump"));
+	}
+
+	[Fact]
+	public void SteepGroundBelowPushesThePlayerDownhill()
+	{
+		Level();
+		GameObject ledge = new GameObject("Ledge");
+		ledge.transform.position = new Vector3(-2.5f, 0.5f, 0f);
+		ledge.AddComponent<BoxCollider>().size = new Vector3(5f, 1f, 5f);
+		player.transform.position = new Vector3(0.4f, 3f, 0f);
+		Engine.Run(0.5f);
+		Assert.InRange(player.transform.position.x, 0.49f, 0.55f);
+	}
+}

@@ -93,3 +93,24 @@ public class SlasherTests : Host
 		Assert.Equal(1, logic.GetComponent<GateLogic>().soulsGathered);
 	}
 }
+
+public class DodgeTests : Host
+{
+	[Fact]
+	public void AimedAtItDodgesToCoverAtFastSpeed()
+	{
+		Level();
+		GameObject enemy = Scene.Slasher(null, new Vector3(0f, 1f, 8f));
+		UnitAI ai = enemy.GetComponent<UnitAI>();
+		ai.dodgeChance = 101f;
+		ai.canWander = false;
+		ai.canPatrol = true;
+		ai.patrolNodes = new[] { Scene.Child(enemy, "Post", Vector3.zero) };
+		ai.patrolNodes[0].transform.parent = null;
+		ai.coverNodes.Add(Scene.Child(ai.patrolNodes[0], "Cover", new Vector3(8f, 0f, 0f)));
+		ai.coverNodes.Add(Scene.Child(ai.patrolNodes[0], "FarCover", new Vector3(-8f, 0f, 20f)));
+		player.GetComponent<UnitPlayer>().isGod = true;
+		Assert.True(Until(() => enemy.GetComponent<NavMeshAgent>().speed == ai.fastSpeed, 6f));
+		Assert.True(Until(() => enemy.transform.position.x < -0.5f && enemy.transform.position.z > 9f, 2f));
+	}
+}
