@@ -85,12 +85,12 @@ namespace UnityEngine
 			this = normalized;
 		}
 
-		public static float Dot(Vector3 a, Vector3 b)
+		internal static float Dot(Vector3 a, Vector3 b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z;
 		}
 
-		public static Vector3 Cross(Vector3 a, Vector3 b)
+		internal static Vector3 Cross(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 		}
@@ -187,12 +187,7 @@ namespace UnityEngine
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
 		}
 
-		public static Quaternion Euler(Vector3 e)
-		{
-			return Euler(e.x, e.y, e.z);
-		}
-
-		public static Quaternion Inverse(Quaternion q)
+		internal static Quaternion Inverse(Quaternion q)
 		{
 			return new Quaternion(-q.x, -q.y, -q.z, q.w);
 		}
@@ -295,7 +290,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		internal const float Rad2Deg = 180f / PI;
 
 		public static float Clamp(float value, float min, float max)
 		{

@@ -199,7 +199,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
+		internal float fieldOfView = 60f;
 
 		// The first enabled camera tagged MainCamera.
 		public static Camera main
@@ -398,7 +398,7 @@ namespace UnityEngine
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		public float startLifetime = 1f;
+		internal float startLifetime = 1f;
 		bool playing;
 		int count;
 		double emittedAt;

@@ -412,11 +412,6 @@ namespace UnityEngine
 		{
 			get { return collider.transform; }
 		}
-
-		public GameObject gameObject
-		{
-			get { return collider.gameObject; }
-		}
 	}
 
 	public class ControllerColliderHit
