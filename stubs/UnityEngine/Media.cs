@@ -408,7 +408,7 @@ namespace UnityEngine
 			get { return playing; }
 		}
 
-		public int particleCount
+		internal int particleCount
 		{
 			get { return Engine.time - emittedAt < startLifetime ? count : 0; }
 		}
