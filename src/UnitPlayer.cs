@@ -433,7 +433,7 @@ public class UnitPlayer : Unit {
 					rageH.Damage(rageDmg * rageMod,false,false,false,true,false);
 						
 					Vector3 Pushdir = transform.TransformDirection(Vector3.forward);
-					health.DirForce(Pushdir);
+					rageH.DirForce(Pushdir);
 				}
 			}
 

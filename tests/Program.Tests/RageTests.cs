@@ -42,6 +42,7 @@ public class RageTests : Host
 		Assert.False(unit.control.enabled);
 		Engine.Run(0.3f);
 		Assert.True(near.transform.position.y > 1.2f);
+		Assert.True(far.transform.position.z > 0.03f);
 
 		Engine.Run(1.7f);
 		Assert.True(unit.control.enabled);
