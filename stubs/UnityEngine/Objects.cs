@@ -73,14 +73,13 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
+			GameObject source = (GameObject)original;
 			return Engine.Clone(source, source.transform.position, source.transform.rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
-			return Engine.Clone(source, position, rotation);
+			return Engine.Clone((GameObject)original, position, rotation);
 		}
 
 		public static void Destroy(Object obj)
