@@ -73,8 +73,8 @@ namespace UnityEngine
 			return Colliders(layerMask).FindAll(c => c.Distance(position) <= radius).ToArray();
 		}
 
-		// Sphere tracing; a collider that the sweep starts inside is not hit. A mover's sweep sees
-		// only solid colliders that are not its own and that it moves into.
+		// Sphere tracing; a collider is hit only where the sweep moves into it, not where it starts
+		// inside or only grazes it. A mover's sweep sees only solid colliders that are not its own.
 		internal static bool Cast(Vector3 origin, Vector3 direction, float radius, out RaycastHit hitInfo, float distance, int layerMask, Collider mover = null)
 		{
 			hitInfo = new RaycastHit();
@@ -94,7 +94,7 @@ namespace UnityEngine
 					if (d < 1e-4f)
 					{
 						Vector3 normal = c.Normal(p);
-						if (mover != null && Vector3.Dot(normal, dir) > -1e-3f)
+						if (Vector3.Dot(normal, dir) > -1e-3f)
 						{
 							break;
 						}

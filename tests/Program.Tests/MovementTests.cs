@@ -27,6 +27,16 @@ public class MovementTests : Host
 		Engine.Run(1.5f);
 		Assert.InRange(player.transform.position.y, 0.49f, 0.52f);
 	}
+
+	[Fact]
+	public void PlayerWalksThroughATriggerAcrossThePath()
+	{
+		Level();
+		Trigger("Area", 4f).GetComponent<BoxCollider>().size = new Vector3(30f, 2f, 1f);
+		Input.SetAxis("VerticalC", 1f);
+		Engine.Run(6f);
+		Assert.InRange(player.transform.position.z, 11.9f, 12.1f);
+	}
 }
 
 public class FootingTests : Host
