@@ -75,6 +75,7 @@ namespace UnityEngine
 			realTime += seconds;
 			foreach (GameObject go in Scene())
 			{
+				Sounds(go);
 				foreach (MonoBehaviour mb in Scripts(go))
 				{
 					if (!mb.awoken)
@@ -199,6 +200,22 @@ namespace UnityEngine
 			}
 		}
 
+		// An enabled AudioSource that holds a clip when its object wakes plays it, as on awake in Unity.
+		static void Sounds(GameObject go)
+		{
+			foreach (Component c in go.components)
+			{
+				if (c is AudioSource source && !source.awoken)
+				{
+					source.awoken = true;
+					if (source.enabled && source.clip != null)
+					{
+						source.Play();
+					}
+				}
+			}
+		}
+
 		// An object turned on or off while the scene runs.
 		internal static void Activated(GameObject go, bool on)
 		{
@@ -215,6 +232,10 @@ namespace UnityEngine
 			}
 			foreach (GameObject g in all)
 			{
+				if (on)
+				{
+					Sounds(g);
+				}
 				foreach (MonoBehaviour mb in Scripts(g))
 				{
 					if (on && !mb.awoken)
@@ -431,6 +452,7 @@ namespace UnityEngine
 				{
 					if (go.activeInHierarchy)
 					{
+						Sounds(go);
 						foreach (MonoBehaviour mb in Scripts(go))
 						{
 							Wake(mb);

@@ -265,8 +265,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		// Host side: every clip started here, the speaker.
+		// Host side: every clip started here, the speaker, and the volume of each.
 		public List<AudioClip> played = new List<AudioClip>();
+		public List<float> volumes = new List<float>();
+		internal bool awoken;
 		AudioClip playing;
 		double started;
 
@@ -282,6 +284,7 @@ namespace UnityEngine
 			if (clip != null)
 			{
 				played.Add(clip);
+				volumes.Add(1f);
 			}
 		}
 
@@ -305,6 +308,7 @@ namespace UnityEngine
 			if (clip != null)
 			{
 				played.Add(clip);
+				volumes.Add(volumeScale);
 			}
 		}
 	}

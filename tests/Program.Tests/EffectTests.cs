@@ -74,14 +74,22 @@ public class EffectTests : Host
 	}
 
 	[Fact]
-	public void ExplosionSoundPlaysWhenItAppears()
+	public void ExplosionSoundIsQuieterTheMorePopsThereAre()
 	{
 		Level();
-		GameObject blast = new GameObject("Blast");
-		blast.AddComponent<AudioSource>();
-		Scene.Art(blast.AddComponent<ExplosionSound>());
-		Engine.Step();
-		Assert.True(Heard(blast.transform, "explosion"));
+		float[] volumes = new float[2];
+		for (int i = 0; i < 2; i++)
+		{
+			for (int pops = i == 0 ? 1 : 4; pops > 0; pops--)
+				new GameObject("Pop").tag = "popExplosion";
+			GameObject blast = new GameObject("Blast");
+			blast.AddComponent<AudioSource>();
+			Scene.Art(blast.AddComponent<ExplosionSound>());
+			Engine.Step();
+			Assert.True(Heard(blast.transform, "explosion"));
+			volumes[i] = blast.GetComponent<AudioSource>().volumes.Single();
+		}
+		Assert.Equal(new[] { 1f, 0.1f }, volumes);
 	}
 
 	[Fact]

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -25,6 +26,16 @@ public class GateTests : Host
 		trigger.slashersGated = souls;
 		trigger.bombersGated = new GameObject[0];
 		Walk();
+	}
+
+	[Fact]
+	public void LevelMusicPlaysWhenTheLevelStarts()
+	{
+		Level();
+		Engine.Step();
+		AudioSource music = logic.GetComponent<AudioSource>();
+		Assert.True(music.isPlaying);
+		Assert.Equal("levelMusic", music.played.Single().name);
 	}
 
 	[Fact]
