@@ -82,7 +82,7 @@ public static class Program
 			Health h = enemy.GetComponent<Health>();
 			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  {0} at {1}, health {2:F0}/{3:F0}", enemy.name, enemy.transform.position, h.health, h.healthMax));
 		}
-		IEnumerable<string> screen = GUI.drawn.Select(d => d.texture != null ? d.texture.name : "\"" + d.text + "\"").Distinct();
+		IEnumerable<string> screen = GUI.drawn.Where(d => d.color.a > 0f).Select(d => d.texture != null ? d.texture.name : "\"" + d.text + "\"").Distinct();
 		Console.WriteLine("  screen: " + string.Join(", ", screen));
 		List<string> sounds = new List<string>();
 		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))

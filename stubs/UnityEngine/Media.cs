@@ -104,17 +104,17 @@ namespace UnityEngine
 	public static class GUI
 	{
 		public static Color color = new Color(1f, 1f, 1f, 1f);
-		// Host side: what the last OnGUI pass drew, the screen.
-		public static readonly List<(Rect rect, Texture texture, string text)> drawn = new List<(Rect rect, Texture texture, string text)>();
+		// Host side: what the last OnGUI pass drew, the screen, each in the colour it was drawn with.
+		public static readonly List<(Rect rect, Texture texture, string text, Color color)> drawn = new List<(Rect rect, Texture texture, string text, Color color)>();
 
 		public static void DrawTexture(Rect position, Texture image)
 		{
-			drawn.Add((position, image, null));
+			drawn.Add((position, image, null, color));
 		}
 
 		public static void Label(Rect position, string text)
 		{
-			drawn.Add((position, null, text));
+			drawn.Add((position, null, text, color));
 		}
 	}
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,8 +19,11 @@ public class CinematicTests : Host
 		Ahead<NextLevelPortal>();
 		UnitPlayer unit = player.GetComponent<UnitPlayer>();
 		unit.inRageMode = true;
-		Walk();
-		Assert.True(Shows("tLoadLevel"));
+		Input.SetAxis("VerticalC", 1f);
+		Assert.True(Until(() => Shows("tLoadLevel"), 2f));
+		Input.SetAxis("VerticalC", 0f);
+		Engine.Run(0.5f);
+		Assert.InRange(GUI.drawn.Single(d => d.texture != null && d.texture.name == "tLoadLevel").color.a, 0.45f, 0.6f);
 		Assert.True(Until(() => Application.loadedLevelName == "Level2", 1f));
 		Assert.False(unit.inRageMode);
 	}
