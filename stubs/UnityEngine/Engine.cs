@@ -75,7 +75,7 @@ namespace UnityEngine
 			realTime += seconds;
 			foreach (GameObject go in Scene())
 			{
-				Sounds(go);
+				PlayOnAwake(go);
 				foreach (MonoBehaviour mb in Scripts(go))
 				{
 					if (!mb.awoken)
@@ -200,8 +200,9 @@ namespace UnityEngine
 			}
 		}
 
-		// An enabled AudioSource that holds a clip when its object wakes plays it, as on awake in Unity.
-		static void Sounds(GameObject go)
+		// What plays on awake in Unity: an enabled AudioSource that holds a clip, and a particle
+		// system that was played before its object woke (a prefab's effect) starts from now.
+		static void PlayOnAwake(GameObject go)
 		{
 			foreach (Component c in go.components)
 			{
@@ -211,6 +212,14 @@ namespace UnityEngine
 					if (source.enabled && source.clip != null)
 					{
 						source.Play();
+					}
+				}
+				else if (c is ParticleSystem particles && !particles.awoken)
+				{
+					particles.awoken = true;
+					if (particles.playing)
+					{
+						particles.Play();
 					}
 				}
 			}
@@ -234,7 +243,7 @@ namespace UnityEngine
 			{
 				if (on)
 				{
-					Sounds(g);
+					PlayOnAwake(g);
 				}
 				foreach (MonoBehaviour mb in Scripts(g))
 				{
@@ -452,7 +461,7 @@ namespace UnityEngine
 				{
 					if (go.activeInHierarchy)
 					{
-						Sounds(go);
+						PlayOnAwake(go);
 						foreach (MonoBehaviour mb in Scripts(go))
 						{
 							Wake(mb);

@@ -379,12 +379,11 @@ namespace UnityEngine
 			}
 		}
 
-		public bool Play(string animation)
+		public void Play(string animation)
 		{
 			int layer = this[animation].layer;
 			playing.RemoveAll(name => this[name].layer == layer);
 			playing.Add(animation);
-			return true;
 		}
 
 		public void CrossFade(string animation)
@@ -398,44 +397,48 @@ namespace UnityEngine
 		}
 	}
 
-	// Emitted particles live startLifetime seconds of scaled time.
+	// Plays for its duration, or for good when it loops; particles live startLifetime seconds of
+	// scaled time after they are emitted or the system stops.
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
+		// Host side: the values the level sets on the system.
+		public float duration = 5f;
+		public bool loop = true;
 		internal float startLifetime = 1f;
-		bool playing;
-		int count;
-		double emittedAt;
+		internal bool playing;
+		internal bool awoken;
+		double playedAt;
+		double aliveUntil = double.NegativeInfinity;
 
 		public bool isPlaying
 		{
-			get { return playing; }
-		}
-
-		internal int particleCount
-		{
-			get { return Engine.time - emittedAt < startLifetime ? count : 0; }
+			get { return playing && (loop || Engine.time - playedAt < duration); }
 		}
 
 		public void Play()
 		{
 			playing = true;
+			playedAt = Engine.time;
 		}
 
 		public void Stop()
 		{
+			if (isPlaying)
+			{
+				aliveUntil = Engine.time + startLifetime;
+			}
 			playing = false;
 		}
 
 		public void Emit(int count)
 		{
-			this.count = particleCount + count;
-			emittedAt = Engine.time;
+			aliveUntil = Math.Max(aliveUntil, Engine.time + startLifetime);
 		}
 
 		public bool IsAlive()
 		{
-			return playing || particleCount > 0;
+			return isPlaying || Engine.time < aliveUntil || (playing && Engine.time < playedAt + duration + startLifetime);
 		}
 	}
 

@@ -71,12 +71,6 @@ namespace UnityEngine
 			return name;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			GameObject source = (GameObject)original;
-			return Engine.Clone(source, source.transform.position, source.transform.rotation);
-		}
-
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			return Engine.Clone((GameObject)original, position, rotation);
@@ -369,10 +363,8 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Component : Object
@@ -399,10 +391,9 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
 		public Collider collider { get { return go.collider; } }
 		public Renderer renderer { get { return go.renderer; } }
-		public AudioSource audio { get { return go.audio; } }
-		public Camera camera { get { return go.camera; } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Animation animation { get { return go.animation; } }
-		public ParticleSystem particleSystem { get { return go.particleSystem; } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 	}
 
 	public class Behaviour : Component

@@ -441,11 +441,10 @@ namespace UnityEngine
 			get { return lastMove; }
 		}
 
-		public bool SetDestination(Vector3 target)
+		public void SetDestination(Vector3 target)
 		{
 			destination = target;
 			walking = true;
-			return true;
 		}
 
 		public void Stop()

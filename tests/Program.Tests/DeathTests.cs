@@ -30,7 +30,7 @@ public class DeathTests : Host
 		Assert.False(Shows("tDeathScreen"));
 		Engine.Run(0.2f);
 		Assert.True(Shows("tDeathScreen") && Shows("ResumeSelect") && Shows("Tips0"));
-		Assert.Equal("DeathScreenMusic", logic.audio.clip.name);
+		Assert.Equal("DeathScreenMusic", logic.GetComponent<AudioSource>().clip.name);
 
 		Press("Enter");
 		Assert.True(player.activeSelf);
@@ -41,7 +41,7 @@ public class DeathTests : Host
 		Assert.InRange(pivot.eulerAngles.x, -0.1f, 0.1f);
 		Assert.Null(GameObject.Find("PlayerRagDoll(Clone)"));
 		Assert.True(Heard(player.transform, "ressurection"));
-		Assert.Equal("musicOutBattle", logic.audio.clip.name);
+		Assert.Equal("musicOutBattle", logic.GetComponent<AudioSource>().clip.name);
 
 		Die();
 		Engine.Run(3.1f);

@@ -22,26 +22,25 @@ public class EffectTests : Host
 	}
 
 	[Fact]
-	public void AutoDestroyRemovesDeadParticlesAndForcedOnesAfterTimeFD()
+	public void AutoDestroyRemovesSpentEffectsStoppedOnesAndForcedOnesAfterTimeFD()
 	{
 		Level();
-		GameObject dead = new GameObject("Dead");
-		dead.AddComponent<ParticleSystem>();
-		dead.AddComponent<AutoDestroy>();
-		GameObject alive = new GameObject("Alive");
-		alive.AddComponent<ParticleSystem>().Play();
-		alive.AddComponent<AutoDestroy>();
+		GameObject enemy = Dummy(new Vector3(0f, 1f, 8f));
+		enemy.GetComponent<Health>().hitEffect.AddComponent<AutoDestroy>();
+		GameObject looping = new GameObject("Looping");
+		looping.AddComponent<ParticleSystem>().Play();
+		looping.AddComponent<AutoDestroy>();
 		GameObject forced = new GameObject("Forced");
 		forced.AddComponent<ParticleSystem>().Play();
 		forced.AddComponent<AutoDestroy>().forceDestruction = true;
-		Engine.Step();
-		Assert.True(dead == null && alive != null && forced != null);
-		alive.particleSystem.Stop();
-		alive.particleSystem.Emit(5);
+		Engine.Run(1f);
+		enemy.GetComponent<Health>().Damage(10f, false, false, false, false, false);
+		looping.GetComponent<ParticleSystem>().Stop();
 		Engine.Run(0.9f);
-		Assert.True(alive != null);
-		Engine.Run(2.2f);
-		Assert.True(alive == null && forced == null);
+		Assert.True(looping != null && Count("hitEffect(Clone)") == 1);
+		Engine.Run(0.2f);
+		Assert.True(looping == null && forced != null && Count("hitEffect(Clone)") == 1);
+		Assert.True(Until(() => forced == null && Count("hitEffect(Clone)") == 0, 1.1f));
 	}
 
 	[Fact]
@@ -99,7 +98,7 @@ public class EffectTests : Host
 		GameObject flame = new GameObject("Flame");
 		flame.AddComponent<BoxCollider>().isTrigger = true;
 		Scene.Art(flame.AddComponent<FlameSound>());
-		AudioSource sound = flame.audio;
+		AudioSource sound = flame.GetComponent<AudioSource>();
 		Engine.Step();
 		Assert.Equal("flameStart", sound.played.Single().name);
 		Engine.Run(1.1f);
@@ -116,8 +115,8 @@ public class EffectTests : Host
 		Level();
 		GameObject gib = Engine.Prefab("Gib");
 		gib.AddComponent<ObjectRoot>().rootName = "Gibs";
-		GameObject first = Object.Instantiate(gib) as GameObject;
-		GameObject second = Object.Instantiate(gib) as GameObject;
+		GameObject first = Object.Instantiate(gib, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject second = Object.Instantiate(gib, Vector3.zero, Quaternion.identity) as GameObject;
 		Engine.Step();
 		Assert.Equal("Gib", first.name);
 		Assert.Same(GameObject.Find("Gibs").transform, first.transform.parent);

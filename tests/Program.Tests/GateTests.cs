@@ -42,16 +42,16 @@ public class GateTests : Host
 	public void EnteringClosesTheGatesAndGatheringTheSoulsOpensThemAndMovesTheCheckpoint()
 	{
 		Gated();
-		Assert.True(gate.collider.enabled && gate.particleSystem.isPlaying);
-		Assert.Equal("gated", logic.audio.clip.name);
+		Assert.True(gate.collider.enabled && gate.GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal("gated", logic.GetComponent<AudioSource>().clip.name);
 		Assert.Equal(50f, souls[0].GetComponent<UnitAI>().awareRange);
-		Assert.True(Until(() => logic.audio.clip.name == "musicOnBattle", 3.5f));
+		Assert.True(Until(() => logic.GetComponent<AudioSource>().clip.name == "musicOnBattle", 3.5f));
 
 		foreach (GameObject soul in souls)
 			soul.GetComponent<Health>().Damage(1000f, false, false, false, false, false);
 		Engine.Run(0.1f);
-		Assert.False(gate.collider.enabled || gate.particleSystem.isPlaying);
-		Assert.Equal("musicOutBattle", logic.audio.clip.name);
+		Assert.False(gate.collider.enabled || gate.GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal("musicOutBattle", logic.GetComponent<AudioSource>().clip.name);
 		Assert.False(trigger.enabled || trigger.collider.enabled);
 		Assert.Equal(1, logic.GetComponent<DeathScreen>().CheckPointNumber);
 		Assert.Equal(0, logic.GetComponent<GateLogic>().soulsGathered);
@@ -61,11 +61,11 @@ public class GateTests : Host
 	public void OpenForceOpensWithTheDefeatedMusicThenTheCalmOne()
 	{
 		Gated();
-		Assert.True(Until(() => logic.audio.clip.name == "musicOnBattle", 3.5f));
+		Assert.True(Until(() => logic.GetComponent<AudioSource>().clip.name == "musicOnBattle", 3.5f));
 		Press("Open");
-		Assert.False(gate.collider.enabled || gate.particleSystem.isPlaying);
-		Assert.Equal("defeated", logic.audio.clip.name);
-		Assert.True(Until(() => logic.audio.clip.name == "musicOutBattle", 3.5f));
+		Assert.False(gate.collider.enabled || gate.GetComponent<ParticleSystem>().isPlaying);
+		Assert.Equal("defeated", logic.GetComponent<AudioSource>().clip.name);
+		Assert.True(Until(() => logic.GetComponent<AudioSource>().clip.name == "musicOutBattle", 3.5f));
 		Assert.Equal(0, logic.GetComponent<DeathScreen>().CheckPointNumber);
 	}
 
@@ -76,6 +76,6 @@ public class GateTests : Host
 		player.GetComponent<Health>().Damage(1000f, false, false, false, false, false);
 		Assert.False(player.activeSelf);
 		Assert.False(gate.collider.enabled);
-		Assert.Equal("defeated", logic.audio.clip.name);
+		Assert.Equal("defeated", logic.GetComponent<AudioSource>().clip.name);
 	}
 }

@@ -50,7 +50,7 @@ public class FootingTests : Host
 		Assert.False(Heard(player.transform, "footSteps0") || Heard(player.transform, "footSteps1"));
 		animator.SetFloat("FootDown", 1f);
 		Engine.Run(0.2f);
-		Assert.Single(player.audio.played);
+		Assert.Single(player.GetComponent<AudioSource>().played);
 		Input.SetButton("Jump", true);
 		Engine.Step();
 		Assert.True(animator.GetBool("Jump"));

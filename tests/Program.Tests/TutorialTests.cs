@@ -32,7 +32,7 @@ public class TutorialTests : Host
 		Input.SetAxis("VerticalC", 1f);
 		Assert.True(Until(() => trigger.used, 1.5f));
 		Input.SetAxis("VerticalC", 0f);
-		Assert.True(GameObject.FindWithTag("Arc").particleSystem.isPlaying);
+		Assert.True(GameObject.FindWithTag("Arc").GetComponent<ParticleSystem>().isPlaying);
 		Engine.Run(0.9f);
 		Assert.Null(GameObject.Find("Slasher(Clone)"));
 		Assert.True(Until(() => GameObject.Find("Slasher(Clone)") != null, 0.2f));
