@@ -61,6 +61,30 @@ public class BomberTests : Host
 	}
 }
 
+public class BomberRecoveryTests : Host
+{
+	[Fact]
+	public void ForceHitLaunchesTheBomberAndItsSlammedLandingHurtsANeighbour()
+	{
+		Level();
+		GameObject bomber = Bomber(new Vector3(20f, 1f, 0f));
+		Health neighbour = Dummy(new Vector3(23f, 1f, 0f)).GetComponent<Health>();
+		Health health = bomber.GetComponent<Health>();
+		Engine.Run(0.5f);
+		health.Damage(5f, true, false, false, false, false);
+		Engine.Run(0.4f);
+		Assert.True(bomber.transform.position.y > 1.5f);
+		Assert.False(bomber.GetComponent<UnitAIBomber>().enabled);
+		Assert.True(bomber.GetComponent<BomberRecovery>().enabled);
+
+		health.Damage(5f, true, false, false, false, false);
+		Assert.True(Until(() => bomber.GetComponent<UnitAIBomber>().enabled, 1f));
+		Assert.InRange(bomber.transform.position.y, 0.95f, 1.1f);
+		Assert.False(bomber.GetComponent<BomberRecovery>().enabled);
+		Assert.InRange(neighbour.health, 75f, 80f);
+	}
+}
+
 public class BomberDeathTests : Host
 {
 	[Fact]

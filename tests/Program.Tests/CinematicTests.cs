@@ -79,7 +79,7 @@ public class CinematicTests : Host
 
 		Walk();
 		Assert.True(second.animation.IsPlaying("Level3_boss"));
-		Assert.True(roar.used && Heard(roar, "dr1") || Heard(roar, "dr2") || Heard(roar, "dr3"));
+		Assert.True(roar.used && (Heard(roar, "dr1") || Heard(roar, "dr2") || Heard(roar, "dr3")));
 		Assert.True(Until(() => unit.control.enabled, 12.1f));
 
 		boss.GetComponent<Health>().Damage(1000f, false, false, false, false, false);

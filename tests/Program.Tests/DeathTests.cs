@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -9,6 +11,21 @@ public class DeathTests : Host
 	{
 		Shoot(player.transform.position - new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 20f), 1000f);
 		Assert.True(Until(() => !player.activeSelf, 1f));
+	}
+
+	[Fact]
+	public void WhileThePlayerIsDownTheLevelRunsWithoutErrors()
+	{
+		Level();
+		Dummy(new Vector3(0f, 1f, 8f));
+		Engine.Step();
+		Die();
+		StringWriter log = new StringWriter();
+		TextWriter error = Console.Error;
+		Console.SetError(log);
+		Engine.Run(3f);
+		Console.SetError(error);
+		Assert.DoesNotContain("Error", log.ToString());
 	}
 
 	[Fact]

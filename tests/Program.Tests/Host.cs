@@ -98,7 +98,9 @@ public abstract class Host
 		bomber.AddComponent<SphereCollider>().radius = 1f;
 		bomber.AddComponent<Rigidbody>();
 		bomber.AddComponent<AudioSource>();
-		bomber.AddComponent<Health>().unitHeight = 1f;
+		Health health = bomber.AddComponent<Health>();
+		health.unitHeight = 1f;
+		health.upperForce = 1200f;
 		bomber.AddComponent<BomberRecovery>().enabled = false;
 		bomber.AddComponent<TakeSlam>();
 		UnitAIBomber ai = Scene.Art(bomber.AddComponent<UnitAIBomber>());
