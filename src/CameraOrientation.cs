@@ -86,9 +86,9 @@ public class CameraOrientation : MonoBehaviour
         // to 90.
         this.rotationX = Mathf.Clamp(this.rotationX, -this.rotationXMin, this.rotationXMax);
 		base.transform.rotation = Quaternion.Euler(this.rotationX, this.rotationY, 0f);
-		// Extra camera pitch, ignoring invertY and clamped to ±60 by default, added on top of the
-		// pivot rotation.
-		this.cameraRotationX -= Input.GetAxis("Vertical 2") * this.turnSpeed * Time.deltaTime;
+		// Extra camera pitch, following invertY as the pivot's does and clamped to ±60 by default,
+		// added on top of the pivot rotation.
+		this.cameraRotationX -= Input.GetAxis("Vertical 2") * this.invertY * this.turnSpeed * Time.deltaTime;
 		this.cameraRotationX = Mathf.Clamp(this.cameraRotationX, -this.cameraRotationXMax, this.cameraRotationXMax);
 
 		if (cam1.camera.enabled)
