@@ -24,9 +24,9 @@ public class GateLogic : MonoBehaviour {
 
     private void Update()
     {
-        // Exact equality: the gate opens only on a frame where the count matches. currentGate must
-        // also be set, since both counts start at 0.
-        if (soulsGathered == soulsRequired && currentGate)
+        // The gate opens once the count reaches soulsRequired, even past it within one frame.
+        // currentGate must also be set, since both counts start at 0.
+        if (soulsGathered >= soulsRequired && currentGate)
         {//if we have reached the souls required for a certain gate... get a certain
             //gate's gate trigger code (name confusion)
             gt = currentGate.GetComponentInChildren<GateTrigger>();
@@ -35,7 +35,7 @@ public class GateLogic : MonoBehaviour {
             // switch.
             gt.enabled = false;//stop it from ever happening again
             currentGate.collider.enabled = false;//don't let us bump the trigger
-            // currentGate stays set; if soulsRequired is 0 this block would run again every frame.
+            currentGate = null;// the next gate entered sets it again
             soulsGathered = 0;//clear the soul count so it'll know to work again
             ds.AddCheckNumber();//add to the respawn checkpoint location
         }
