@@ -167,9 +167,9 @@ public class UnitAI : Unit {
 			return 0;
 		}
 		if (Vector3.Distance(transform.position, a.transform.position) < Vector3.Distance(transform.position, b.transform.position)) {
-			return 1;
-		} else {
 			return -1;
+		} else {
+			return 1;
 		}
 	}
 

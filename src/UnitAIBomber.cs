@@ -147,22 +147,22 @@ public class UnitAIBomber : Unit {
             foreach(Collider enemy in enemies) {
                 if (!targets.Contains(enemy.gameObject)) targets.Add(enemy.gameObject);
             }
-            // SortByDistance returns 1 when a is nearer, so nearer objects sort later and
-            // targets[0] ends up as the farthest one in the list.
+            // SortByDistance returns -1 when a is nearer, so nearer objects sort first and
+            // targets[0] ends up as the nearest one in the list.
             targets.Sort(SortByDistance);
             yield return new WaitForSeconds(1.0f);
         } 
     }
     
     /// <summary>
-    /// Null or destroyed entries compare as equal; otherwise equal distances still return -1.
+    /// Null or destroyed entries compare as equal; otherwise equal distances still return 1.
     /// </summary>
     int SortByDistance(GameObject a, GameObject b) {
         if(!a || !b) return 0;
             if(Vector3.Distance(transform.position, a.transform.position) <
                 Vector3.Distance(transform.position, b.transform.position))
-                return 1;
-            return -1;
+                return -1;
+            return 1;
     }
     
     IEnumerator Combat() { // moves until it reaches target then it starts to attack and move at them

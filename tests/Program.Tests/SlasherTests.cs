@@ -97,7 +97,7 @@ public class SlasherTests : Host
 public class DodgeTests : Host
 {
 	[Fact]
-	public void AimedAtItDodgesToCoverAtFastSpeed()
+	public void AimedAtItDodgesToTheNearerCoverAtFastSpeed()
 	{
 		Level();
 		GameObject enemy = Scene.Slasher(null, new Vector3(0f, 1f, 8f));
@@ -111,6 +111,7 @@ public class DodgeTests : Host
 		ai.coverNodes.Add(Scene.Child(ai.patrolNodes[0], "FarCover", new Vector3(-8f, 0f, 20f)));
 		player.GetComponent<UnitPlayer>().isGod = true;
 		Assert.True(Until(() => enemy.GetComponent<NavMeshAgent>().speed == ai.fastSpeed, 6f));
-		Assert.True(Until(() => enemy.transform.position.x < -0.5f && enemy.transform.position.z > 9f, 2f));
+		Assert.True(Until(() => enemy.transform.position.x > 0.5f, 2f));
+		Assert.InRange(enemy.transform.position.z, 7f, 9f);
 	}
 }
