@@ -130,6 +130,7 @@ public class FrogWeapon : MonoBehaviour
                 Quaternion.identity) as GameObject;
         // _frogBomb must carry a Rigidbody.
         newProjectile.rigidbody.velocity = BallisticVel(myTarget.transform, ballisticAngle);
+        newProjectile.SendMessage("getDad", this.gameObject, SendMessageOptions.DontRequireReceiver);//tell the bomb who threw it
         Destroy(newProjectile, destroyTime);//...and explode... 
 
         animator.SetBool("Attacking", false);//reset back to idle :)
@@ -149,5 +150,15 @@ public class FrogWeapon : MonoBehaviour
         yield return new WaitForSeconds(rateOfFire);
 
         firing = false;//done!
+    }
+
+    public void YouHit()
+    {//the bomb hit, tell the frog
+        SendMessageUpwards("HeyYouHit", SendMessageOptions.DontRequireReceiver);
+    }
+
+    public void YouMiss()
+    {
+        SendMessageUpwards("HeyYouMiss", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -36,6 +36,23 @@ public class BomberTests : Host
 	}
 
 	[Fact]
+	public void BombsMissingPrecisionTimesInARowMakeItSidestepAndAHitResetsTheCount()
+	{
+		Level();
+		Decoy(new Vector3(20f, 0.5f, 0f));
+		GameObject bomber = Bomber(new Vector3(20f, 1f, 9f));
+		bomber.GetComponent<UnitAIBomber>().canWander = false;
+		Assert.True(Until(() => Count("BombSplash(Clone)") == 2, 15f));
+		bomber.GetComponentInChildren<FrogWeapon>().YouHit();
+		float x = bomber.transform.position.x;
+		Assert.True(Until(() => Count("BombSplash(Clone)") == 4, 15f));
+		Engine.Run(0.5f);
+		Assert.Equal(x, bomber.transform.position.x);
+		Assert.True(Until(() => Count("BombSplash(Clone)") == 5, 15f));
+		Assert.True(Until(() => Mathf.Abs(bomber.transform.position.x - x) > 0.2f, 1f));
+	}
+
+	[Fact]
 	public void NoAttackStartsPastTheMinionCap()
 	{
 		Level();
