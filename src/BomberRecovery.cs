@@ -38,8 +38,9 @@ public class BomberRecovery : MonoBehaviour
 
     private void Update()
     {
-        // Ground is checked only while falling, so the upward launch is not taken as a landing.
-        if (base.rigidbody.velocity.y < 0f)
+        // Ground is checked only while not rising, so the upward launch is not taken as a landing
+        // and a bomber already at rest still lands.
+        if (base.rigidbody.velocity.y <= 0f)
         {
             this.health.rigidbody.drag = 0f;
             bool flag = false;

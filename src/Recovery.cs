@@ -48,8 +48,9 @@ public class Recovery : MonoBehaviour {
 	void Update ()
 	{
 
-		// Ground is only checked while falling, so the upward launch is never taken as a landing.
-		if(rigidbody.velocity.y < 0)
+		// Ground is only checked while not rising, so the upward launch is never taken as a landing
+		// and a unit already at rest still lands.
+		if(rigidbody.velocity.y <= 0)
 		{
 			health.rigidbody.drag = 0;
 			

@@ -52,5 +52,6 @@ public class RageTests : Host
 		Assert.Equal(0f, unit.rageSpiritEnergy);
 		Assert.Same(unit.normalMat, unit.halMat.renderer.material);
 		Assert.False(unit.handLFX1.isPlaying);
+		Assert.True(near.GetComponent<UnitAI>().enabled && far.GetComponent<UnitAI>().enabled);
 	}
 }
