@@ -35,7 +35,7 @@ public class GateLogic : MonoBehaviour {
             // switch.
             gt.enabled = false;//stop it from ever happening again
             currentGate.collider.enabled = false;//don't let us bump the trigger
-            currentGate = null;// the next gate entered sets it again
+            currentGate = null;//the next gate entered sets it again
             soulsGathered = 0;//clear the soul count so it'll know to work again
             ds.AddCheckNumber();//add to the respawn checkpoint location
         }

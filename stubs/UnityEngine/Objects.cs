@@ -15,11 +15,11 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		internal Type m_Type0;
+		internal Type required;
 
 		public RequireComponent(Type requiredComponent)
 		{
-			m_Type0 = requiredComponent;
+			required = requiredComponent;
 		}
 	}
 
@@ -190,9 +190,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				if (GetComponent(r.m_Type0) == null)
+				if (GetComponent(r.required) == null)
 				{
-					AddComponent(r.m_Type0);
+					AddComponent(r.required);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -450,11 +450,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -465,7 +461,7 @@ namespace UnityEngine
 	}
 
 	// Counts scaled time, so it stands still while timeScale is 0.
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 
