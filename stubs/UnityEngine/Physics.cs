@@ -337,7 +337,8 @@ namespace UnityEngine
 			Vector3 d = p - transform.position;
 			if (q.x > 0f || q.y > 0f || q.z > 0f)
 			{
-				return new Vector3(q.x > 0f ? q.x * Mathf.Sign(d.x) : 0f, q.y > 0f ? q.y * Mathf.Sign(d.y) : 0f, q.z > 0f ? q.z * Mathf.Sign(d.z) : 0f).normalized;
+				Vector3 n = new Vector3(q.x > 0f ? q.x * Mathf.Sign(d.x) : 0f, q.y > 0f ? q.y * Mathf.Sign(d.y) : 0f, q.z > 0f ? q.z * Mathf.Sign(d.z) : 0f);
+				return n / n.magnitude;
 			}
 			if (q.x >= q.y && q.x >= q.z)
 			{
