@@ -7,6 +7,7 @@ public class FlameSound : MonoBehaviour
 {
     public AudioClip flameStart;//intro to flames on
     public AudioClip flameCont;//flames still on
+    private bool introPlayed;//the intro has started since the flames came on
 
     private void Start()
     {
@@ -16,18 +17,20 @@ public class FlameSound : MonoBehaviour
     private void Update()
     {
         // An enabled collider stands for flames on; after the first Play, later restarts use
-        // flameCont.
+        // flameCont. The clip is only swapped while nothing plays, as a new clip stops the source.
         if(gameObject.collider.enabled && !audio.isPlaying)//if the flames are
-        {//on and nothing is playing, play and switch to the continuous
-            //sound
+        {//on and nothing is playing, switch to the continuous sound once
+            //the intro has played, and play
+            if (introPlayed) audio.clip = flameCont;
             audio.Play();
-            audio.clip = flameCont;
+            introPlayed = true;
         }
         // Resetting to flameStart makes the intro play first next time.
         if (!gameObject.collider.enabled)
         {
             audio.Stop();
             audio.clip = flameStart;
+            introPlayed = false;
         }
     }
 }

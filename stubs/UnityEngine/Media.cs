@@ -264,7 +264,22 @@ namespace UnityEngine
 	// Plays in real time; keeps the clips it started.
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip;
+		AudioClip current;
+
+		// Giving a playing source another clip stops it.
+		public AudioClip clip
+		{
+			get { return current; }
+			set
+			{
+				if (value != current)
+				{
+					playing = null;
+				}
+				current = value;
+			}
+		}
+
 		// Host side: every clip started here, the speaker, and the volume of each.
 		public List<AudioClip> played = new List<AudioClip>();
 		public List<float> volumes = new List<float>();

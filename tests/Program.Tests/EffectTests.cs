@@ -101,7 +101,9 @@ public class EffectTests : Host
 		AudioSource sound = flame.GetComponent<AudioSource>();
 		Engine.Step();
 		Assert.Equal("flameStart", sound.played.Single().name);
-		Engine.Run(1.1f);
+		Engine.Run(0.5f);
+		Assert.Equal("flameStart", sound.played.Single().name);
+		Engine.Run(0.6f);
 		Assert.Equal("flameCont", sound.played.Last().name);
 		flame.collider.enabled = false;
 		Engine.Step();
