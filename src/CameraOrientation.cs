@@ -82,9 +82,9 @@ public class CameraOrientation : MonoBehaviour
 		this.rotationX -= Input.GetAxis("Vertical 2") * this.invertY * this.turnSpeed * Time.deltaTime;
 		Vector3 eulerAngles = base.transform.parent.eulerAngles;
 		this.rotationY = eulerAngles.y;
-        // The lower bound is the negated rotationXMin, so with the defaults pitch ranges from -270
-        // to 90.
-        this.rotationX = Mathf.Clamp(this.rotationX, -this.rotationXMin, this.rotationXMax);
+        // rotationXMin is an angle in 0..360, so the lower bound is rotationXMin - 360: with the
+        // defaults pitch ranges from -90 to 90.
+        this.rotationX = Mathf.Clamp(this.rotationX, this.rotationXMin - 360f, this.rotationXMax);
 		base.transform.rotation = Quaternion.Euler(this.rotationX, this.rotationY, 0f);
 		// Extra camera pitch, following invertY as the pivot's does and clamped to ±60 by default,
 		// added on top of the pivot rotation.
