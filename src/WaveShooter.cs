@@ -80,10 +80,9 @@ public class WaveShooter : MonoBehaviour {
 
 	public void Attack(GameObject target)
 	{
-		myTarget = target;
-
 		if(!firing)
 		{
+			myTarget = target;
 			transform.LookAt(target.transform.position);
 
 			minions = GameObject.FindGameObjectsWithTag("minion");

@@ -35,6 +35,9 @@ public class WaveShooterTests : Host
 		Assert.Empty(shooter.audio.played);
 		Assert.InRange(Until(2), 0.5f, 0.7f);
 		Assert.Equal(1, Count("SlashBomb(Clone)") + Count("BomberBomb(Clone)"));
+		Vector3 lob = (GameObject.Find("SlashBomb(Clone)") ?? GameObject.Find("BomberBomb(Clone)")).rigidbody.velocity;
+		Vector3 facing = shooter.transform.forward;
+		Assert.InRange(Vector3.Angle(new Vector3(lob.x, 0f, lob.z), new Vector3(facing.x, 0f, facing.z)), 0f, 1f);
 		Assert.InRange(Until(4), 3.45f, 3.6f);
 		Assert.InRange(Until(6), 2.95f, 3.1f);
 		Assert.InRange(Until(8), 2.45f, 2.6f);
