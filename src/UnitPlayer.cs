@@ -225,7 +225,7 @@ public class UnitPlayer : Unit {
 		if (rageSpiritEnergy == rageSpEnMax)
 		{
 			tattooEmission = tattooEnd;
-			rageO1.SetActive(true);
+			if (rageO1) rageO1.SetActive(true);
 		}
 		else if (rageO1)
 		{
@@ -560,5 +560,6 @@ public class UnitPlayer : Unit {
 	/// </summary>
 	public void CheckController (bool control) {
 		usingController = control;
+		movement = Vector3.zero;//no stale step is applied while input is off
 	}
 }

@@ -29,6 +29,18 @@ public class MovementTests : Host
 	}
 
 	[Fact]
+	public void PadReportedGoneStopsThePlayer()
+	{
+		Level();
+		Input.SetAxis("VerticalC", 1f);
+		Engine.Run(0.5f);
+		player.SendMessage("CheckController", false, SendMessageOptions.RequireReceiver);
+		float z = player.transform.position.z;
+		Engine.Run(0.5f);
+		Assert.InRange(player.transform.position.z, z - 0.01f, z + 0.01f);
+	}
+
+	[Fact]
 	public void PlayerWalksThroughATriggerAcrossThePath()
 	{
 		Level();

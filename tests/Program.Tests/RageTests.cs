@@ -31,6 +31,7 @@ public class RageTests : Host
 		}
 		UnitPlayer unit = player.GetComponent<UnitPlayer>();
 		Health health = player.GetComponent<Health>();
+		GameObject.FindWithTag("rageFull").SetActive(false);
 		Engine.Step();
 		health.health = 40f;
 		unit.rageSpiritEnergy = unit.rageSpEnMax;
