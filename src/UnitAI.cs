@@ -57,9 +57,9 @@ public class UnitAI : Unit {
 		health = GetComponent<Health>();
 
 		// Combat is only started from Wander or Patrol, so a unit with both off scans for targets
-		// but never attacks.
+		// but never attacks. Patrol wins when both are on, so only one Combat runs.
 		StartCoroutine(LookForTargets());
-		if (canWander) {
+		if (canWander && !canPatrol) {
 			StartCoroutine(Wander());
 		}
 		if (canPatrol) {
@@ -169,7 +169,7 @@ public class UnitAI : Unit {
 		if (Vector3.Distance(transform.position, a.transform.position) < Vector3.Distance(transform.position, b.transform.position)) {
 			return -1;
 		} else {
-			return 1;
+			return Vector3.Distance(transform.position, a.transform.position) > Vector3.Distance(transform.position, b.transform.position) ? 1 : 0;
 		}
 	}
 
@@ -246,7 +246,7 @@ public class UnitAI : Unit {
 									if (!target) {
 										yield break;
 									}
-									agent.SetDestination(hit2.point);
+									agent.SetDestination(hit2.collider ? hit2.point : transform.position + transform.right * 5);
 									canMove = false;
 									yield return null;
 								}
@@ -260,7 +260,7 @@ public class UnitAI : Unit {
 									if (!target) {
 										yield break;
 									}
-									agent.SetDestination(hit1.point);
+									agent.SetDestination(hit1.collider ? hit1.point : transform.position + transform.right * -5);
 									canMove = false;
 									yield return null;
 								}
@@ -275,12 +275,11 @@ public class UnitAI : Unit {
 									yield break;
 								}
 								coverNodes.Sort(SortByDistance);
-								// Needs at least two cover nodes when the first is within 3 units,
-								// since it then uses the second.
+								// When the first is within 3 units it uses the second, if there is one.
 								if(Vector3.Distance(transform.position, coverNodes[0].transform.position) >= 3f) {
 									agent.SetDestination(coverNodes[0].transform.position);
 								}
-								else {
+								else if (coverNodes.Count > 1) {
 									agent.SetDestination(coverNodes[1].transform.position);
 								}
 								canMove = false;
@@ -377,6 +376,7 @@ public class UnitAI : Unit {
 			if (target) {
 				yield return StartCoroutine(Combat());
 			} else if (!target) {
+				agent.updateRotation = true;//Combat turned it off
 
 				// create a target to move
 				if (wanderDistanceMax != -1) {
@@ -420,6 +420,7 @@ public class UnitAI : Unit {
 			if (target) {
 				yield return StartCoroutine(Combat());
 			} else if (!target) {
+				agent.updateRotation = true;//Combat turned it off
 				
 				// create a target to move
 				if (patrolNodes.Length <= 0) {

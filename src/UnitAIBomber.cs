@@ -50,7 +50,7 @@ public class UnitAIBomber : Unit {
         StartCoroutine(LookForTargets());
         if(canWander)
             StartCoroutine(Wander());
-        if(canPatrol)
+        if(canPatrol && !canWander)//wander wins, so only one Combat runs
             StartCoroutine(Patrol());
         rigidbody.velocity = Vector3.zero;
         rigidbody.angularVelocity = Vector3.zero;
@@ -155,14 +155,15 @@ public class UnitAIBomber : Unit {
     }
     
     /// <summary>
-    /// Null or destroyed entries compare as equal; otherwise equal distances still return 1.
+    /// Null or destroyed entries, and equal distances, compare as equal.
     /// </summary>
     int SortByDistance(GameObject a, GameObject b) {
         if(!a || !b) return 0;
             if(Vector3.Distance(transform.position, a.transform.position) <
                 Vector3.Distance(transform.position, b.transform.position))
                 return -1;
-            return 1;
+            return Vector3.Distance(transform.position, a.transform.position) >
+                Vector3.Distance(transform.position, b.transform.position) ? 1 : 0;
     }
     
     IEnumerator Combat() { // moves until it reaches target then it starts to attack and move at them
@@ -281,8 +282,8 @@ public class UnitAIBomber : Unit {
         while(true) {
             // if he is fighting don't move
             if(target) {
-                // This waits until Combat finishes. If both canWander and canPatrol are set, both
-                // loops run and can each start their own Combat.
+                // This waits until Combat finishes. Only one of Wander and Patrol runs, so only one
+                // Combat does.
                 yield return StartCoroutine(Combat());
             }
             // if there's a wander max distance, check that we haven't exceeded it

@@ -41,7 +41,6 @@ public class BomberTests : Host
 		Level();
 		Decoy(new Vector3(20f, 0.5f, 0f));
 		GameObject bomber = Bomber(new Vector3(20f, 1f, 9f));
-		bomber.GetComponent<UnitAIBomber>().canWander = false;
 		Assert.True(Until(() => Count("BombSplash(Clone)") == 2, 15f));
 		bomber.GetComponentInChildren<FrogWeapon>().YouHit();
 		float x = bomber.transform.position.x;
@@ -85,6 +84,8 @@ public class BomberRecoveryTests : Host
 	{
 		Level();
 		GameObject bomber = Bomber(new Vector3(20f, 1f, 0f));
+		bomber.GetComponent<UnitAIBomber>().canWander = false;
+		bomber.GetComponent<UnitAIBomber>().canPatrol = false;
 		Health neighbour = Dummy(new Vector3(23f, 1f, 0f)).GetComponent<Health>();
 		Health health = bomber.GetComponent<Health>();
 		Engine.Run(0.5f);

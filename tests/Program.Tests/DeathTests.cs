@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,12 +18,7 @@ public class DeathTests : Host
 		Dummy(new Vector3(0f, 1f, 8f));
 		Engine.Step();
 		Die();
-		StringWriter log = new StringWriter();
-		TextWriter error = Console.Error;
-		Console.SetError(log);
-		Engine.Run(3f);
-		Console.SetError(error);
-		Assert.DoesNotContain("Error", log.ToString());
+		Assert.DoesNotContain("Error", Logged(() => Engine.Run(3f)));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -192,6 +193,25 @@ public abstract class Host
 		shot.damageMin = damage;
 		shot.damageMax = damage;
 		return shot;
+	}
+
+	/// <summary>
+	/// What the scripts log while the given steps run.
+	/// </summary>
+	protected static string Logged(Action run)
+	{
+		StringWriter log = new StringWriter();
+		TextWriter error = Console.Error;
+		Console.SetError(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Console.SetError(error);
+		}
+		return log.ToString();
 	}
 
 	protected static bool Shows(string texture)

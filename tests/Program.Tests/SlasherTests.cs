@@ -60,7 +60,6 @@ public class SlasherTests : Host
 		wall.AddComponent<BoxCollider>().size = new Vector3(40f, 4f, 0.5f);
 		GameObject enemy = Scene.Slasher(null, new Vector3(0f, 1f, 8f));
 		UnitAI ai = enemy.GetComponent<UnitAI>();
-		ai.canWander = false;
 		ai.canPatrol = true;
 		ai.patrolNodes = new[] { Scene.Child(wall, "Post", new Vector3(0f, 0f, 4f)) };
 		Weapon weapon = enemy.GetComponentInChildren<Weapon>();
@@ -96,22 +95,53 @@ public class SlasherTests : Host
 
 public class DodgeTests : Host
 {
-	[Fact]
-	public void AimedAtItDodgesToTheNearerCoverAtFastSpeed()
+	GameObject enemy;
+	UnitAI ai;
+
+	// A slasher 8 units ahead, patrolling its own post, that dodges whenever it is aimed at.
+	GameObject Aimed()
 	{
 		Level();
-		GameObject enemy = Scene.Slasher(null, new Vector3(0f, 1f, 8f));
-		UnitAI ai = enemy.GetComponent<UnitAI>();
+		enemy = Scene.Slasher(null, new Vector3(0f, 1f, 8f));
+		ai = enemy.GetComponent<UnitAI>();
 		ai.dodgeChance = 101f;
-		ai.canWander = false;
 		ai.canPatrol = true;
 		ai.patrolNodes = new[] { Scene.Child(enemy, "Post", Vector3.zero) };
 		ai.patrolNodes[0].transform.parent = null;
-		ai.coverNodes.Add(Scene.Child(ai.patrolNodes[0], "Cover", new Vector3(8f, 0f, 0f)));
-		ai.coverNodes.Add(Scene.Child(ai.patrolNodes[0], "FarCover", new Vector3(-8f, 0f, 20f)));
 		player.GetComponent<UnitPlayer>().isGod = true;
-		Assert.True(Until(() => enemy.GetComponent<NavMeshAgent>().speed == ai.fastSpeed, 6f));
+		return ai.patrolNodes[0];
+	}
+
+	bool Dodges()
+	{
+		return Until(() => enemy.GetComponent<NavMeshAgent>().speed == ai.fastSpeed, 6f);
+	}
+
+	[Fact]
+	public void AimedAtItDodgesToTheNearerCoverAtFastSpeed()
+	{
+		GameObject post = Aimed();
+		ai.coverNodes.Add(Scene.Child(post, "Cover", new Vector3(8f, 0f, 0f)));
+		ai.coverNodes.Add(Scene.Child(post, "FarCover", new Vector3(-8f, 0f, 20f)));
+		Assert.True(Dodges());
 		Assert.True(Until(() => enemy.transform.position.x > 0.5f, 2f));
 		Assert.InRange(enemy.transform.position.z, 7f, 9f);
+	}
+
+	[Fact]
+	public void BesideItsOnlyCoverItDodgesWithoutAnError()
+	{
+		GameObject post = Aimed();
+		ai.coverNodes.Add(Scene.Child(post, "Cover", new Vector3(2f, 0f, 0f)));
+		Assert.DoesNotContain("Error", Logged(() => Assert.True(Dodges())));
+	}
+
+	[Fact]
+	public void InTheOpenItDodgesAsideNotToTheWorldOrigin()
+	{
+		Aimed();
+		Assert.True(Dodges());
+		Assert.True(Until(() => Mathf.Abs(enemy.transform.position.x) > 2f, 2f));
+		Assert.True(enemy.transform.position.z > 6f);
 	}
 }
