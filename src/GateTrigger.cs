@@ -249,6 +249,8 @@ public class GateTrigger : MonoBehaviour {
             gl.audio.Stop();
             gl.audio.clip = gl.musicOutBattle;//switch back to music outside of battle
             gl.audio.Play();
+            canPlay2 = false;//no battle music after the gates open
+            defeatCounter = 0;
 
             if (_gate1)
             {
@@ -335,6 +337,8 @@ public class GateTrigger : MonoBehaviour {
             gl.audio.Play();
             // Update swaps in out-of-battle music 2 s before the defeated clip ends.
             canPlay = true;//play outside battle music
+            canPlay2 = false;//and no battle music
+            defeatCounter = 0;//counted from the defeated clip's start
 
             if (_gate1)
             {
