@@ -21,7 +21,10 @@ public class FlameSound : MonoBehaviour
         if(gameObject.collider.enabled && !audio.isPlaying)//if the flames are
         {//on and nothing is playing, switch to the continuous sound once
             //the intro has played, and play
-            if (introPlayed) audio.clip = flameCont;
+            if (introPlayed)
+            {
+                audio.clip = flameCont;
+            }
             audio.Play();
             introPlayed = true;
         }
