@@ -59,30 +59,30 @@ public class BallisticProjectile : MonoBehaviour
                 whoShot.gameObject.SendMessage("YouHit", SendMessageOptions.DontRequireReceiver);
             }
 
-            // The int Range excludes its max, so num is 0, 1 or 2, picking one of three clips per
-            // attack type.
-            int num = UnityEngine.Random.Range(0, 3);
-            if (!uppercut && num == 0)
+            // The int Range excludes its max, so randomTrack is 0, 1 or 2, picking one of three clips
+            // per attack type.
+            int randomTrack = UnityEngine.Random.Range(0, 3);
+            if (!uppercut && randomTrack == 0)
             {
                 audio.PlayOneShot(lHit1);
             }
-            if (!uppercut && num == 1)
+            if (!uppercut && randomTrack == 1)
             {
                 audio.PlayOneShot(lHit2);
             }
-            if (!uppercut && num == 2)
+            if (!uppercut && randomTrack == 2)
             {
                 audio.PlayOneShot(lHit3);
             }
-            if (uppercut && num == 0)
+            if (uppercut && randomTrack == 0)
             {
                 audio.PlayOneShot(hHit1);
             }
-            if (uppercut && num == 1)
+            if (uppercut && randomTrack == 1)
             {
                 audio.PlayOneShot(hHit2);
             }
-            if (uppercut && num == 2)
+            if (uppercut && randomTrack == 2)
             {
                 audio.PlayOneShot(hHit3);
             }
@@ -117,20 +117,20 @@ public class BallisticProjectile : MonoBehaviour
             }
         }
         // Gives 0 or 1, because there are only two miss clips per attack type.
-        int num2 = UnityEngine.Random.Range(0, 2);
-        if (!uppercut && num2 == 0)
+        int randomTrackB = UnityEngine.Random.Range(0, 2);
+        if (!uppercut && randomTrackB == 0)
         {
             audio.PlayOneShot(lMiss1);
         }
-        if (!uppercut && num2 == 1)
+        if (!uppercut && randomTrackB == 1)
         {
             audio.PlayOneShot(lMiss2);
         }
-        if (uppercut && num2 == 0)
+        if (uppercut && randomTrackB == 0)
         {
             audio.PlayOneShot(hMiss1);
         }
-        if (uppercut && num2 == 1)
+        if (uppercut && randomTrackB == 1)
         {
             audio.PlayOneShot(hMiss2);
         }

@@ -43,15 +43,15 @@ public class BomberRecovery : MonoBehaviour
         if (base.rigidbody.velocity.y <= 0f)
         {
             this.health.rigidbody.drag = 0f;
-            bool flag = false;
+            bool isGrounded = false;
             RaycastHit raycastHit;
             if (Physics.Raycast(base.transform.position, -Vector3.up, out raycastHit))
             {
                 // A landing needs ground within 1.1 units below the pivot, a normal.y above 0.9
                 // (under about 26 degrees of slope), and a non-trigger collider.
-                flag = (raycastHit.distance <= 1.1f && raycastHit.normal.y > 0.9f && !raycastHit.collider.isTrigger);
+                isGrounded = (raycastHit.distance <= 1.1f && raycastHit.normal.y > 0.9f && !raycastHit.collider.isTrigger);
             }
-            if (flag)
+            if (isGrounded)
             {
                 this.unit.rigidbody.useGravity = false;
                 base.gameObject.SendMessage("AirCondition", false, SendMessageOptions.DontRequireReceiver);

@@ -112,20 +112,20 @@ public class DeathScreen : MonoBehaviour {
 
             if(!usingController)
             {
-                float isTutorialOn = Input.GetAxis("Vertical");
+                float keyboardCheck = Input.GetAxis("Vertical");
                 // bPressed latches one selection per push; the stick must come back inside the
                 // ±0.3 dead zone before the next push counts.
-                if (!bPressed && (isTutorialOn > 0.3f))//pushing up selects
+                if (!bPressed && (keyboardCheck > 0.3f))//pushing up selects
                 {//the resume option
                     iSelect = 0;
                     bPressed = true;
                 }
-                if (!bPressed && (isTutorialOn < -0.3f))
+                if (!bPressed && (keyboardCheck < -0.3f))
                 {
                     iSelect = 1;
                     bPressed = true;
                 }
-                if (isTutorialOn < 0.3 && isTutorialOn > -0.3f)
+                if (keyboardCheck < 0.3 && keyboardCheck > -0.3f)
                 {
                     bPressed = false;
                 }
@@ -233,9 +233,9 @@ public class DeathScreen : MonoBehaviour {
     {
         if(startScript)//only if we die
         {
-            float i = Screen.width;
-            float j = Screen.height;
-            Rect buttonRect = new Rect(Screen.width * 0f, Screen.height * 0f, i, j);
+            float width = Screen.width;
+            float height = Screen.height;
+            Rect buttonRect = new Rect(Screen.width * 0f, Screen.height * 0f, width, height);
             GUI.DrawTexture(buttonRect, tDeathScreen);//draw this on screen
 
             Rect restartRect = new Rect(Screen.width * 0.4f, Screen.height * 0.35f,

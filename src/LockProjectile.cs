@@ -42,7 +42,7 @@ public class LockProjectile : MonoBehaviour {
 	
 	public GameObject multipleSounds;
 
-	private Health tarPos;
+	private Health targetHealth;
 
 	// Use this for initialization
 	void Start () {
@@ -53,9 +53,9 @@ public class LockProjectile : MonoBehaviour {
 		
 		if(target)
 		{
-			// Update reads tarPos whenever a target is set, so the target needs a Health
+			// Update reads targetHealth whenever a target is set, so the target needs a Health
 			// component.
-			tarPos = target.GetComponent<Health>();
+			targetHealth = target.GetComponent<Health>();
 		}
 
 		StartCoroutine(Vanish());
@@ -87,7 +87,7 @@ public class LockProjectile : MonoBehaviour {
 		
 		if(target) 
 		{
-			transform.LookAt(target.transform.position + target.transform.up * tarPos.unitHeight);
+			transform.LookAt(target.transform.position + target.transform.up * targetHealth.unitHeight);
         	transform.Translate(Vector3.forward * Time.deltaTime * projectileSpeed);
 		}
 		
@@ -132,29 +132,29 @@ public class LockProjectile : MonoBehaviour {
 			unit.DirForce(moveDir);
 			Vector3 moveRightDir = transform.TransformDirection(Vector3.right);
 			unit.DirRForce(moveRightDir);
-			// The integer Range excludes its upper bound, so n is 0, 1 or 2.
-			int n = Random.Range(0, 3);
-			if (!uppercut && n == 0) 
+			// The integer Range excludes its upper bound, so randomTrack is 0, 1 or 2.
+			int randomTrack = Random.Range(0, 3);
+			if (!uppercut && randomTrack == 0) 
 			{
 				audio.PlayOneShot(lHit1);
 			}
-			if (!uppercut && n == 1) 
+			if (!uppercut && randomTrack == 1) 
 			{
 				audio.PlayOneShot(lHit2);
 			}
-			if (!uppercut && n == 2) 
+			if (!uppercut && randomTrack == 2) 
 			{
 				audio.PlayOneShot(lHit3);
 			}
-			if (uppercut && n == 0) 
+			if (uppercut && randomTrack == 0) 
 			{
 				audio.PlayOneShot(hHit1);
 			}
-			if (uppercut && n == 1) 
+			if (uppercut && randomTrack == 1) 
 			{
 				audio.PlayOneShot(hHit2);
 			}
-			if (uppercut && n == 2) 
+			if (uppercut && randomTrack == 2) 
 			{
 				audio.PlayOneShot(hHit3);
 			}
@@ -172,15 +172,15 @@ public class LockProjectile : MonoBehaviour {
 				}
 				else 
 				{
-					GameObject hitectH = GameObject.FindWithTag("huHalo1");
-					GameObject hitectH2 = GameObject.FindWithTag("huHalo2");
-					if (hitectH.GetComponent("Halo")) 
+					GameObject huHalo1 = GameObject.FindWithTag("huHalo1");
+					GameObject huHalo2 = GameObject.FindWithTag("huHalo2");
+					if (huHalo1.GetComponent("Halo")) 
 					{
-						(hitectH.GetComponent("Halo") as Behaviour).enabled = false;
+						(huHalo1.GetComponent("Halo") as Behaviour).enabled = false;
 					}
-					if (hitectH2.GetComponent("Halo")) 
+					if (huHalo2.GetComponent("Halo")) 
 					{
-						(hitectH2.GetComponent("Halo") as Behaviour).enabled = false;
+						(huHalo2.GetComponent("Halo") as Behaviour).enabled = false;
 					}
 				}
 			}
@@ -195,20 +195,20 @@ public class LockProjectile : MonoBehaviour {
 			{
 				Instantiate(worldHitEffect, transform.position, Quaternion.identity);
 			}
-			int l = Random.Range(0, 2);
-			if (!uppercut && l == 0) 
+			int randomTrack = Random.Range(0, 2);
+			if (!uppercut && randomTrack == 0) 
 			{
 				audio.PlayOneShot(lMiss1);
 			}
-			if (!uppercut && l == 1) 
+			if (!uppercut && randomTrack == 1) 
 			{
 				audio.PlayOneShot(lMiss2);
 			}
-			if (uppercut && l == 0) 
+			if (uppercut && randomTrack == 0) 
 			{
 				audio.PlayOneShot(hMiss1);
 			}
-			if (uppercut && l == 1) 
+			if (uppercut && randomTrack == 1) 
 			{
 				audio.PlayOneShot(hMiss2);
 			}

@@ -72,23 +72,23 @@ public class Pause : MonoBehaviour {
 				iSelect = Mathf.Clamp(iSelect, 0, 0);
 			
 			//Up And Down
-			float asdf = Input.GetAxis("VerticalC");
+			float controllerCheck = Input.GetAxis("VerticalC");
 			
 			// Stick up lowers the index, moving up the list; it must return inside ±0.3 before
 			// another step, giving one move per push.
-			if(!bPressed && asdf > 0.3f)
+			if(!bPressed && controllerCheck > 0.3f)
 			{
 				iSelect--;
 				bPressed = true;
 			}
 			
-			if(!bPressed && asdf < -0.3f)
+			if(!bPressed && controllerCheck < -0.3f)
 			{
 				iSelect++;
 				bPressed = true;
 			}
 			
-			if(asdf < 0.3 && asdf > -0.3f)
+			if(controllerCheck < 0.3 && controllerCheck > -0.3f)
 				bPressed = false;
 			
 			//Options

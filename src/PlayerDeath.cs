@@ -47,11 +47,11 @@ public class PlayerDeath : MonoBehaviour {
 	{
 		SendMessageUpwards("scriptIsAlive", SendMessageOptions.DontRequireReceiver);
 		
-		GameObject Hello = Instantiate(_RagDoll, transform.position, Quaternion.identity) as GameObject;
+		GameObject ragDoll = Instantiate(_RagDoll, transform.position, Quaternion.identity) as GameObject;
 		
-		Hello.transform.Rotate(1,1,1);
+		ragDoll.transform.Rotate(1,1,1);
 		
-		ragKill = Hello;
+		ragKill = ragDoll;
 	
 	gl.ForceOpenGates();
 

@@ -37,9 +37,9 @@ public class RageSpirit : MonoBehaviour
 		
 		// A new threshold of 0, 1 or 2 is drawn each frame; once timer exceeds it, the spirit
 		// re-aims at most every 0.1 s, curving toward the player.
-		float value = Random.Range(0,3);
+		float threshold = Random.Range(0,3);
 		
-		if(timer > value && dTimer > 0.1)
+		if(timer > threshold && dTimer > 0.1)
 		{
 			if(target)
 				transform.LookAt(target.transform.position);

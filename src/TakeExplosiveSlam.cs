@@ -38,11 +38,11 @@ public class TakeExplosiveSlam : MonoBehaviour {
 				{
 					// One effect per damaged target, spawned at this object and removed after 2
 					// seconds.
-					GameObject hej = Instantiate(_effect, transform.position, Quaternion.identity) as GameObject;
+					GameObject effect = Instantiate(_effect, transform.position, Quaternion.identity) as GameObject;
 					
-					hej.transform.Rotate(-90, 0, 0);
+					effect.transform.Rotate(-90, 0, 0);
 	
-					Destroy(hej, 2);
+					Destroy(effect, 2);
 				}
 			}
 		}

@@ -48,11 +48,11 @@ public class TakeSlam : MonoBehaviour {
 						audio.PlayOneShot(slam);
 					}
 					
-					GameObject hej = Instantiate(_effect, transform.position, Quaternion.identity) as GameObject;
+					GameObject effect = Instantiate(_effect, transform.position, Quaternion.identity) as GameObject;
 					
-					hej.transform.Rotate(-90, 0, 0);
+					effect.transform.Rotate(-90, 0, 0);
 	
-					Destroy(hej, 2);
+					Destroy(effect, 2);
 				}
 			}
 		}

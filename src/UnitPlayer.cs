@@ -302,17 +302,17 @@ public class UnitPlayer : Unit {
 			}
 			
 			Vector3 groundNormal = Vector3.up;
-			RaycastHit ray = new RaycastHit();
+			RaycastHit groundHit = new RaycastHit();
 			// ~ inverts the mask so every layer except ignoreLayers is hit. The cast has no length
 			// limit.
-			if(Physics.SphereCast(transform.position, control.radius, Vector3.down, out ray, float.PositiveInfinity, ~ignoreLayers))
+			if(Physics.SphereCast(transform.position, control.radius, Vector3.down, out groundHit, float.PositiveInfinity, ~ignoreLayers))
 			{
-				groundNormal = ray.normal;
+				groundNormal = groundHit.normal;
 				// Vector3.Angle returns degrees. On a steeper slope the input is replaced by a
 				// downhill push along the normal's horizontal part.
-				if(Vector3.Angle(ray.normal, Vector3.up) > control.slopeLimit)
+				if(Vector3.Angle(groundHit.normal, Vector3.up) > control.slopeLimit)
 				{
-					Vector3 slide = new Vector3(ray.normal.x, 0.0f, ray.normal.z);
+					Vector3 slide = new Vector3(groundHit.normal.x, 0.0f, groundHit.normal.z);
 					move = slide * moveSpeed;
 				}
 			}
