@@ -58,7 +58,7 @@ public class DeathScreen : MonoBehaviour {
 	
     private void Start()
     {
-        if ((bool)CheckPoint)//Starting point is CheckPoint 0.
+        if (CheckPoint)//Starting point is CheckPoint 0.
         {
             SpawnPoint = CheckPoint;
         }
@@ -72,36 +72,36 @@ public class DeathScreen : MonoBehaviour {
     private void Update()
     {
         // Runs every frame, so a change from AddCheckNumber moves SpawnPoint on the next Update.
-        if(CheckPointNumber == 1 && (bool)CheckPoint1)//there is no way to save
+        if(CheckPointNumber == 1 && CheckPoint1)//there is no way to save
         {//this, so we just check to see which number we're at, and check if the 
             //Transform is null. If it's not, we set it to that point's location
             SpawnPoint = CheckPoint1;
         }
-        if(CheckPointNumber == 2 && (bool)CheckPoint2)
+        if(CheckPointNumber == 2 && CheckPoint2)
         {
             SpawnPoint = CheckPoint2;
         }
-        if(CheckPointNumber == 3 && (bool)CheckPoint3)
+        if(CheckPointNumber == 3 && CheckPoint3)
         {
             SpawnPoint = CheckPoint3;
         }
-        if (CheckPointNumber == 4 && (bool)CheckPoint4)
+        if (CheckPointNumber == 4 && CheckPoint4)
         {
             SpawnPoint = CheckPoint4;
         }
-        if (CheckPointNumber == 5 && (bool)CheckPoint5)
+        if (CheckPointNumber == 5 && CheckPoint5)
         {
             SpawnPoint = CheckPoint5;
         }
-        if (CheckPointNumber == 6 && (bool)CheckPoint6)
+        if (CheckPointNumber == 6 && CheckPoint6)
         {
             SpawnPoint = CheckPoint6;
         }
-        if (CheckPointNumber == 7 && (bool)CheckPoint7)
+        if (CheckPointNumber == 7 && CheckPoint7)
         {
             SpawnPoint = CheckPoint7;
         }
-        if (CheckPointNumber == 8 && (bool)CheckPoint8)
+        if (CheckPointNumber == 8 && CheckPoint8)
         {
             SpawnPoint = CheckPoint8;
         }
@@ -158,7 +158,7 @@ public class DeathScreen : MonoBehaviour {
                 {
                     // With no SpawnPoint the menu stays up and nothing respawns, but the tip below
                     // still advances.
-                    if ((bool)SpawnPoint)
+                    if (SpawnPoint)
                     {
                         startScript = false;//stop the code
                         _Halbjorn.gameObject.SetActive(true);//Activate Halbjorn
@@ -221,7 +221,7 @@ public class DeathScreen : MonoBehaviour {
         // GateLogic calls this once per opened gate; Update then moves SpawnPoint on the next
         // frame.
         CheckPointNumber++;
-        if ((bool)CheckPointSound)//play sound.
+        if (CheckPointSound)//play sound.
         {
             // GateLogic finds this component on its own object, so this is the same AudioSource as
             // the music; PlayOneShot layers on top without changing its clip.

@@ -65,7 +65,7 @@ public class Projectile : MonoBehaviour {
 			health.Damage(damage, uppercut, ally, false, false, false);
 			
 			//Pass in the vector that the projectile came from to the health script. This us for knockback.
-			Vector4 Dir = transform.TransformDirection(Vector3.forward);
+			Vector3 Dir = transform.TransformDirection(Vector3.forward);
 			health.DirForce(Dir);
 			
 			//Pass in the right vector for that side effect action

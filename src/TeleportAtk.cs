@@ -52,7 +52,7 @@ public class TeleportAtk : MonoBehaviour {
 						health.Damage(damage, false, false, true, false, false);
 	
 						//Pass in the vector that the projectile came from to the health script. This us for knockback.
-						Vector4 Dir = transform.TransformDirection(Vector3.forward);
+						Vector3 Dir = transform.TransformDirection(Vector3.forward);
 						health.DirForce(Dir);
 					}	
 				}
@@ -92,7 +92,7 @@ public class TeleportAtk : MonoBehaviour {
 						health.Damage(damage, false, false, true, false, false);
 	
 						//Pass in the vector that the projectile came from to the health script. This us for knockback.
-						Vector4 Dir = transform.TransformDirection(Vector3.forward);
+						Vector3 Dir = transform.TransformDirection(Vector3.forward);
 						health.DirForce(Dir);
 					}
 				}

@@ -143,7 +143,7 @@ public class UnitAIBomber : Unit {
         while(true) {
             // Anything on enemyMask that enters the radius stays in targets until it is destroyed,
             // even after it leaves range.
-            Collider[] enemies = Physics.OverlapSphere(transform.position, awareRange, (int)enemyMask);
+            Collider[] enemies = Physics.OverlapSphere(transform.position, awareRange, enemyMask);
             foreach(Collider enemy in enemies) {
                 if (!targets.Contains(enemy.gameObject)) targets.Add(enemy.gameObject);
             }
