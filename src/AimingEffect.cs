@@ -20,20 +20,20 @@ public class AimingEffect : MonoBehaviour
     	{
             if(lookThere)
             {
-                base.transform.LookAt(lookThere.transform);
+                transform.LookAt(lookThere.transform);
             }
             // The outer effect pitches by -rotateX*outSpeed and the inner by +rotateX*innSpeed: -3
             // and +5 degrees with the defaults. Without lookThere, the rotations add up each
             // frame.
-            base.transform.Rotate(-this.rotateX * this.outSpeed, 90f, 90f);
+            transform.Rotate(-this.rotateX * this.outSpeed, 90f, 90f);
     	}
     	if (isInner)
     	{
             if (lookThere)
             {
-                base.transform.LookAt(lookThere.transform);
+                transform.LookAt(lookThere.transform);
             }
-            base.transform.Rotate(this.rotateX * this.innSpeed, 90f, 90f);
+            transform.Rotate(this.rotateX * this.innSpeed, 90f, 90f);
     	}
     }
 	
@@ -44,20 +44,20 @@ public class AimingEffect : MonoBehaviour
     	{
             if (lookThere)
             {
-                base.transform.LookAt(lookThere.transform);
+                transform.LookAt(lookThere.transform);
             }
-            base.transform.Rotate(-this.rotateX * this.outSpeed, 90f, 90f);
+            transform.Rotate(-this.rotateX * this.outSpeed, 90f, 90f);
     	}
     	if (isInner)
     	{
             if (lookThere)
             {
-                base.transform.LookAt(lookThere.transform);
+                transform.LookAt(lookThere.transform);
             }
-            base.transform.Rotate(this.rotateX * this.innSpeed, 90f, 90f);
+            transform.Rotate(this.rotateX * this.innSpeed, 90f, 90f);
     	}
 		if (counter > 1f) {
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 }

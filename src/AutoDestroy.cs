@@ -13,15 +13,15 @@ public class AutoDestroy : MonoBehaviour
     private void Update()
     {
         // Removes the object once its particle system has no live particles.
-        if (base.particleSystem && base.particleSystem.IsAlive() == false)
+        if (particleSystem && particleSystem.IsAlive() == false)
         {
-            UnityEngine.Object.Destroy(base.gameObject);
+            Destroy(gameObject);
         }
         if (this.forceDestruction)
         {
             // Runs every frame while set. The first scheduled destruction, timeFD seconds later,
             // is the one that takes effect.
-            UnityEngine.Object.Destroy(base.gameObject, this.timeFD);
+            Destroy(gameObject, this.timeFD);
         }
     }
 }

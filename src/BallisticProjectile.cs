@@ -30,7 +30,7 @@ public class BallisticProjectile : MonoBehaviour
 
     private void Start()
     {
-        tail = base.GetComponent<TrailRenderer>();
+        tail = GetComponent<TrailRenderer>();
         particle = GetComponentInChildren<ParticleSystem>();
     }
 
@@ -46,7 +46,7 @@ public class BallisticProjectile : MonoBehaviour
     {
         // Stops the flight sound. The hit or miss clip then plays as a one-shot on this same
         // source.
-        base.audio.Pause();
+        audio.Pause();
         Health health = collision.transform.GetComponent<Health>();
         if (health)
         {
@@ -105,7 +105,7 @@ public class BallisticProjectile : MonoBehaviour
         }
         if (worldHitEffect)
         {
-            UnityEngine.Object.Instantiate(this.worldHitEffect, base.transform.position, Quaternion.identity);
+            Instantiate(this.worldHitEffect, transform.position, Quaternion.identity);
         }
         if (_minion)
         {
@@ -113,7 +113,7 @@ public class BallisticProjectile : MonoBehaviour
             {
                 // Each minion lands up to 1 unit off on X and Z around the impact point, at the
                 // same height.
-                UnityEngine.Object.Instantiate(this._minion, base.transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, UnityEngine.Random.Range(-1f, 1f)), Quaternion.identity);
+                Instantiate(this._minion, transform.position + new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, UnityEngine.Random.Range(-1f, 1f)), Quaternion.identity);
             }
         }
         // Gives 0 or 1, because there are only two miss clips per attack type.

@@ -19,11 +19,11 @@ public class BladeRegen : MonoBehaviour
 	{
 		if (this.isLeftBlade)
 		{
-			base.renderer.enabled = false;
+			renderer.enabled = false;
 		}
 		if (!this.isLeftBlade)
 		{
-			base.renderer.enabled = false;
+			renderer.enabled = false;
 		}
 	}
 
@@ -31,11 +31,11 @@ public class BladeRegen : MonoBehaviour
 	{
 		if (this.isLeftBlade)
 		{
-			base.renderer.enabled = true;
+			renderer.enabled = true;
 		}
 		if (!this.isLeftBlade)
 		{
-			base.renderer.enabled = true;
+			renderer.enabled = true;
 		}
 	}
 }

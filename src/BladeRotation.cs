@@ -13,6 +13,6 @@ public class BladeRotation : MonoBehaviour
     /// </summary>
     private void FixedUpdate()
     {
-        base.transform.Rotate(0f, this.degreesPerFrame, 0f);
+        transform.Rotate(0f, this.degreesPerFrame, 0f);
     }
 }

@@ -21,18 +21,18 @@ public class BomberRecovery : MonoBehaviour
 
     private void OnEnable()
     {
-        this.agent = base.GetComponent<NavMeshAgent>();
-        this.unit = base.GetComponent<UnitAIBomber>();
-        this.animator = base.GetComponentInChildren<Animator>();
-        this.health = base.GetComponent<Health>();
-        this.takeSlam = base.GetComponent<TakeSlam>();
+        this.agent = GetComponent<NavMeshAgent>();
+        this.unit = GetComponent<UnitAIBomber>();
+        this.animator = GetComponentInChildren<Animator>();
+        this.health = GetComponent<Health>();
+        this.takeSlam = GetComponent<TakeSlam>();
         // AI off and gravity on let the body fall freely. Each enable repeats this setup and
         // clears any earlier slam.
         this.unit.target = null;
         this.unit.enabled = false;
         this.unit.rigidbody.useGravity = true;
         this.animator.SetBool("Airborne", true);
-        base.gameObject.SendMessage("AirCondition", true, SendMessageOptions.DontRequireReceiver);
+        gameObject.SendMessage("AirCondition", true, SendMessageOptions.DontRequireReceiver);
         this.slam = false;
     }
 
@@ -40,12 +40,12 @@ public class BomberRecovery : MonoBehaviour
     {
         // Ground is checked only while not rising, so the upward launch is not taken as a landing
         // and a bomber already at rest still lands.
-        if (base.rigidbody.velocity.y <= 0f)
+        if (rigidbody.velocity.y <= 0f)
         {
             this.health.rigidbody.drag = 0f;
             bool isGrounded = false;
             RaycastHit raycastHit;
-            if (Physics.Raycast(base.transform.position, -Vector3.up, out raycastHit))
+            if (Physics.Raycast(transform.position, -Vector3.up, out raycastHit))
             {
                 // A landing needs ground within 1.1 units below the pivot, a normal.y above 0.9
                 // (under about 26 degrees of slope), and a non-trigger collider.
@@ -54,7 +54,7 @@ public class BomberRecovery : MonoBehaviour
             if (isGrounded)
             {
                 this.unit.rigidbody.useGravity = false;
-                base.gameObject.SendMessage("AirCondition", false, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage("AirCondition", false, SendMessageOptions.DontRequireReceiver);
                 this.unit.rigidbody.velocity = Vector3.zero;
                 this.unit.rigidbody.angularVelocity = Vector3.zero;
                 this.health.directionUpDown = true;
@@ -63,9 +63,9 @@ public class BomberRecovery : MonoBehaviour
                 this.animator.SetBool("Airborne", false);
                 if (this.slam)
                 {
-                    takeSlam.AreaDamageEnemies(base.transform.position, slamAoE, slamDmg);
+                    takeSlam.AreaDamageEnemies(transform.position, slamAoE, slamDmg);
                 }
-                base.enabled = false;
+                enabled = false;
             }
         }
     }

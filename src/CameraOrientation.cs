@@ -33,8 +33,8 @@ public class CameraOrientation : MonoBehaviour
 	private void Start()
 	{
 		// Unsubscribed in OnDestroy, so a destroyed camera is not called on respawn.
-		base.transform.parent.GetComponent<PlayerDeath>().OnPlayerRespawn += new PlayerDeath.PlayerRespawnHandler(this.OnPlayerRespawn);
-		player = base.transform.parent.GetComponent<UnitPlayer>();
+		transform.parent.GetComponent<PlayerDeath>().OnPlayerRespawn += OnPlayerRespawn;
+		player = transform.parent.GetComponent<UnitPlayer>();
 		cam2 = GameObject.FindGameObjectWithTag("2ndCam");
 		cam1 = GameObject.FindGameObjectWithTag("MainCamera");
 		if (cam2)
@@ -45,7 +45,7 @@ public class CameraOrientation : MonoBehaviour
 		// The intro only plays when a "2ndCam" object exists; cam1 is always required.
 		if (cam2)
 		{
-			base.StartCoroutine(PlayCinematic());
+			StartCoroutine(PlayCinematic());
 		}
 	}
 
@@ -68,24 +68,24 @@ public class CameraOrientation : MonoBehaviour
 		// If anything lies between camPosHolder and a point 1 unit below the pivot, the main
 		// camera jumps forward by the hit distance. Otherwise it backs off at lerpSpeed units a
 		// second while within maxDistance.
-		if (Physics.Linecast(this.camPosHolder.position, base.transform.position - new Vector3(0f, 1f, 0f), out raycastHit, ~this.ignoreLayers.value))
+		if (Physics.Linecast(this.camPosHolder.position, transform.position - new Vector3(0f, 1f, 0f), out raycastHit, ~this.ignoreLayers.value))
 		{
-			if (cam1.camera.enabled && Physics.Linecast(Camera.main.transform.position, base.transform.position - new Vector3(0f, 1f, 0f), out raycastHit, ~this.ignoreLayers.value))
+			if (cam1.camera.enabled && Physics.Linecast(Camera.main.transform.position, transform.position - new Vector3(0f, 1f, 0f), out raycastHit, ~this.ignoreLayers.value))
 			{
 				Camera.main.transform.Translate((Vector3.forward * raycastHit.distance), Space.Self);
 			}
 		}
-		else if (cam1.camera.enabled && Vector3.Distance(Camera.main.transform.position, base.transform.position) <= this.maxDistance)
+		else if (cam1.camera.enabled && Vector3.Distance(Camera.main.transform.position, transform.position) <= this.maxDistance)
 		{
 			Camera.main.transform.Translate(-Vector3.forward * this.lerpSpeed * Time.deltaTime, Space.Self);
 		}
 		this.rotationX -= Input.GetAxis("Vertical 2") * this.invertY * this.turnSpeed * Time.deltaTime;
-		Vector3 eulerAngles = base.transform.parent.eulerAngles;
+		Vector3 eulerAngles = transform.parent.eulerAngles;
 		this.rotationY = eulerAngles.y;
         // rotationXMin is an angle in 0..360, so the lower bound is rotationXMin - 360: with the
         // defaults pitch ranges from -90 to 90.
         this.rotationX = Mathf.Clamp(this.rotationX, this.rotationXMin - 360f, this.rotationXMax);
-		base.transform.rotation = Quaternion.Euler(this.rotationX, this.rotationY, 0f);
+		transform.rotation = Quaternion.Euler(this.rotationX, this.rotationY, 0f);
 		// Extra camera pitch, following invertY as the pivot's does and clamped to ±60 by default,
 		// added on top of the pivot rotation.
 		this.cameraRotationX -= Input.GetAxis("Vertical 2") * this.invertY * this.turnSpeed * Time.deltaTime;
@@ -93,14 +93,14 @@ public class CameraOrientation : MonoBehaviour
 
 		if (cam1.camera.enabled)
 		{
-			Camera.main.transform.rotation = base.transform.rotation;
+			Camera.main.transform.rotation = transform.rotation;
 			Camera.main.transform.Rotate(this.cameraRotationX, 0f, 0f);
 		}
 	}
 
 	public void PlayMovie()
 	{
-		base.StartCoroutine(PlayCinematic());
+		StartCoroutine(PlayCinematic());
 	}
 
 	/// <summary>
@@ -238,16 +238,16 @@ public class CameraOrientation : MonoBehaviour
 	private void OnPlayerRespawn()
 	{
 		// After a respawn, pitch and yaw restart from the parent's orientation.
-		Vector3 eulerAngles = base.transform.parent.eulerAngles;
+		Vector3 eulerAngles = transform.parent.eulerAngles;
 		this.rotationX = eulerAngles.x;
 		this.rotationY = eulerAngles.y;
 	}
 
 	private void OnDestroy()
 	{
-		if (base.transform.parent.GetComponent<PlayerDeath>() != null)
+		if (transform.parent.GetComponent<PlayerDeath>() != null)
 		{
-			base.transform.parent.GetComponent<PlayerDeath>().OnPlayerRespawn -= new PlayerDeath.PlayerRespawnHandler(this.OnPlayerRespawn);
+			transform.parent.GetComponent<PlayerDeath>().OnPlayerRespawn -= OnPlayerRespawn;
 		}
 	}
 

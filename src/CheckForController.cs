@@ -9,12 +9,12 @@ public class CheckForController : MonoBehaviour
     {
         // Each child Health's object, then this object, is told once at Start whether a controller
         // is used. Later changes to usingController are not sent.
-        this.healths = base.GetComponentsInChildren<Health>();
+        this.healths = GetComponentsInChildren<Health>();
         foreach (Health health in this.healths)
         {
             health.gameObject.SendMessage("CheckController", this.usingController, SendMessageOptions.DontRequireReceiver);
         }
-        base.SendMessage("CheckController", this.usingController, SendMessageOptions.DontRequireReceiver);
+        SendMessage("CheckController", this.usingController, SendMessageOptions.DontRequireReceiver);
     }
 
     private void Update()
