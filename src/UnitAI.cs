@@ -209,7 +209,7 @@ public class UnitAI : Unit {
 				while (target && Vector3.Angle(transform.forward, targetDir) > 30) {
 					// RotateTowards takes radians: turnSpeed 180 at 60 fps gives 3 degrees (about
 					// 0.052 rad) per frame until within 30 degrees.
-					transform.forward = Vector3.RotateTowards(transform.forward, targetDir, turnSpeed * Time.deltaTime * Mathf.PI/180, 1);
+					transform.forward = Vector3.RotateTowards(transform.forward, targetDir, turnSpeed * Time.deltaTime * Mathf.Deg2Rad, 1);
 					yield return null;
 					if (!target) { break; }
 					targetDelta = target.transform.position - transform.position;
